@@ -1,0 +1,9 @@
+namespace Customer.Model.ExchangedMessages
+{
+    /// <summary>
+    /// Carries only the status code and message.
+    /// </summary>
+    public class StorePaymentMethodResponse : StatusResponse
+    {
+    }
+}

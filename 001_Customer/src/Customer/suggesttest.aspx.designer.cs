@@ -1,0 +1,7 @@
+namespace Customer
+{
+    public partial class suggesttest
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Elderel.Library2.Exceptions;
+using Elderel.Library2.Data;
+using Elderel.Library2.Utility;
+using Elderel.Library2.Web;
+
+namespace Elderel.Customer.Page
+{
+	public class CustIDMidSearch : IMidSearch
+	{
+		public CustIDMidSearch()
+		{
+		}
+
+		public string GetCondition(string fieldName, string fieldValue)
+		{
+			return string.Format("CUS_ID='{0}'",fieldValue==null?null:fieldValue.Replace("'","''"));		
+		}
+	}
+}
