@@ -23,7 +23,7 @@ namespace Customer
         {
             // Must run first. It loads the XAML resource dictionary that holds the font entries
             // CreateForms9PatchStyles looks up, so moving it later leaves those fonts null.
-            InitializeComponent();
+            InitializeApp();
             CreateForms9PatchStyles();
             // Registration has to happen before any DependencyService.Get call. Otherwise the next
             // line's Get for IPersistenceManager has no implementation to resolve.

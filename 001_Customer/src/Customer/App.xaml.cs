@@ -1,5 +1,3 @@
-using Customer.DatabaseLayer.Models;
-using Customer.DatabaseLayer.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,11 +6,6 @@ namespace Customer
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
-        public App()
-        {
-            InitializeApp();
-        }
-
         /// <summary>
         /// Builds what App.xaml declares; it must run before anything reads application resources.
         /// </summary>

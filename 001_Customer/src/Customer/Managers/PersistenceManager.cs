@@ -33,6 +33,7 @@ namespace Customer.Managers
             db.CreateTable<DBPersistence>();
             db.CreateTable<DBTrip>();
             db.CreateTable<DBAddress>();
+            db.CreateTable<DBNotification>();
             db.CreateTable<DBCard>();
             db.CreateTable<DBDefaultCard>();
         }

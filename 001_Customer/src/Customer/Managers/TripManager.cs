@@ -6,10 +6,8 @@ using System.Net.Http.Headers;
 using Customer.Interfaces;
 using Customer.Model;
 using Customer.Model.ExchangedMessages;
-using Customer.Model.Protocols;
 using Customer.Model.DataBase;
 using Customer.Pages;
-using Customer.Controls;
 using Customer.Helpers;
 
 namespace Customer.Managers

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 using Customer;
 using Customer.Interfaces;
-using Customer.Models.Firebase;
 using Customer.Helpers;
 
 

@@ -1,6 +1,5 @@
 using System;
 using Customer.Interfaces;
-using Customer.ViewModels;
 using Forms9Patch;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

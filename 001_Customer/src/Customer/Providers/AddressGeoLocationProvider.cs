@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Customer.Interfaces;
 using Customer.Model;
 using Customer.Helpers;
-using Customer.ServiceCommunication;
 
 namespace Customer.Providers
 {

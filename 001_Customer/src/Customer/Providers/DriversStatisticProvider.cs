@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 
 using Customer.Model;
-using Customer.ServiceCommunication;
 using Customer.Interfaces;
 using Customer.Helpers;
 

@@ -1,6 +1,5 @@
 namespace Customer.Views
 {
-    using Customer.Common;
     using Customer.Interfaces;
     using Customer.Pages;
     using Xamarin.Forms;

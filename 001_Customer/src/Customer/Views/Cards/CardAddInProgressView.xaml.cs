@@ -1,11 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Forms9Patch;
 
 using Customer.Pages.Cards;
 using Customer.Interfaces;
-using Customer.Behaviors;
 using System.Runtime.CompilerServices;
 
 namespace Customer.Views.Cards

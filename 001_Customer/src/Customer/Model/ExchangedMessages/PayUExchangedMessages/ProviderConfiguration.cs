@@ -1,0 +1,9 @@
+namespace Customer.Model.ExchangedMessages.PayUExchangedMessages
+{
+    /// <summary>
+    /// The payment provider's configuration object in an authorisation response.
+    /// </summary>
+    public class ProviderConfiguration
+    {
+    }
+}
