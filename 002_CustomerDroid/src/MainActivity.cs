@@ -41,7 +41,7 @@ namespace Customer.Droid
             // The SQLite file lives in the app's private personal folder and its path is handed to
             // the shared App.
             string databaseName = "persistence_db.sqlite";
-            string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             string path = Path.Combine(folderPath, databaseName);
 
             // The splash theme from the attribute shows during startup; switching to the base
@@ -61,6 +61,9 @@ namespace Customer.Droid
             this.Window.AddFlags(Android.Views.WindowManagerFlags.KeepScreenOn);
             Plugin.LocalNotification.NotificationCenter.CreateNotificationChannel(new Plugin.LocalNotification.Platform.Droid.NotificationChannelRequest { Importance =  Android.App.NotificationImportance.Max});
 
+            // The servers come with the launch intent, as `am start -e server URL -e resources HOST` gives them.
+            Customer.Helpers.ServerSettings.DispatchServerUrl = Intent.GetStringExtra("server") ?? Customer.Helpers.ServerSettings.DispatchServerUrl;
+            Customer.Helpers.ServerSettings.ResourcesHost = Intent.GetStringExtra("resources") ?? Customer.Helpers.ServerSettings.ResourcesHost;
             currentApp = new App(path);
             LoadApplication(currentApp);
 

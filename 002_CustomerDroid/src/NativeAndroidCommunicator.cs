@@ -2,6 +2,8 @@ using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Customer.Interfaces;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Customer.Droid.NativeAndroidCommunicator))]
+
 namespace Customer.Droid
 {
     /// <summary>

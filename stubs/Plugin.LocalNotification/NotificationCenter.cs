@@ -11,7 +11,7 @@ namespace Plugin.LocalNotification
         public string Description { get; set; }
     }
 
-    public class NotificationCenter
+    public partial class NotificationCenter
     {
         public static NotificationCenter Current { get; } = new NotificationCenter();
 

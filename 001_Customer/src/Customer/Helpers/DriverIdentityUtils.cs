@@ -8,10 +8,10 @@ namespace Customer.Helpers
     /// </summary>
     public class DriverIdentityUtils
     {
-        private const string URL_SYSABEX_RESOURCES_DRIVERPICTURE_BASEURL_SECURED = "http://cloud.sysabex.example/resources/drivers/";
-        private const string URL_SYSABEX_RESOURCES_DRIVERPICTURE_BASEURL_UNSECURED = "http://cloud.sysabex.example/resources/drivers/";
-        private const string URL_SYSABEX_RESOURCES_NOTIFICATIONS_BASEURL_SECURED = "https://cloud.sysabex.example/resources/customernotifications/";
-        private const string URL_SYSABEX_RESOURCES_NOTIFICATIONS_BASEURL_UNSECURED = "http://cloud.sysabex.example/resources/customernotifications/";
+        private static string URL_SYSABEX_RESOURCES_DRIVERPICTURE_BASEURL_SECURED => "http://" + ServerSettings.ResourcesHost + "/resources/drivers/";
+        private static string URL_SYSABEX_RESOURCES_DRIVERPICTURE_BASEURL_UNSECURED => "http://" + ServerSettings.ResourcesHost + "/resources/drivers/";
+        private static string URL_SYSABEX_RESOURCES_NOTIFICATIONS_BASEURL_SECURED => "https://" + ServerSettings.ResourcesHost + "/resources/customernotifications/";
+        private static string URL_SYSABEX_RESOURCES_NOTIFICATIONS_BASEURL_UNSECURED => "http://" + ServerSettings.ResourcesHost + "/resources/customernotifications/";
 
         /// <summary>
         /// The flag picks between the two base URLs; the path is appended unescaped.

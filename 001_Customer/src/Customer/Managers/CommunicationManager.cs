@@ -19,7 +19,7 @@ namespace Customer.Managers
     /// </summary>
     public class CommunicationManager : ICommunicationManager
     {
-		private string SERVER_URL = "https://cloud.dispatch.example/";
+		private string SERVER_URL => ServerSettings.DispatchServerUrl;
 
 		//Communication Methods
 		private string METHOD_SEARCHTAXI = "soc-customer/v1/neworder";

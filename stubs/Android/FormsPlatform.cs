@@ -1,0 +1,162 @@
+// Stand-in for Xamarin.Forms.Platform.Android: Forms.Init puts a headless implementation of the
+// platform services in place (main thread = the main looper, timers, named sizes), and
+// FormsAppCompatActivity loads the app and shows its main page, with no native renderers.
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Android.App;
+using Android.OS;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms
+{
+    public static class Forms
+    {
+        public static bool IsInitialized { get; private set; }
+
+        public static void Init(Activity activity, Bundle bundle)
+        {
+            Device.PlatformServices = new HeadlessPlatformServices();
+            Device.SetIdiom(TargetIdiom.Phone);
+            DependencyService.Register<ISystemResourcesProvider, HeadlessSystemResources>();
+            IsInitialized = true;
+        }
+
+        class HeadlessSystemResources : ISystemResourcesProvider
+        {
+            public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+        }
+
+        class HeadlessTicker : Ticker
+        {
+            Timer _timer;
+
+            protected override void EnableTimer()
+            {
+                _timer = new Timer(_ => Looper.MainLooper.Post(() => SendSignals()), null, 0, 16);
+            }
+
+            protected override void DisableTimer()
+            {
+                _timer?.Dispose();
+                _timer = null;
+            }
+        }
+
+        class HeadlessPlatformServices : IPlatformServices
+        {
+            static readonly HttpClient _http = new HttpClient();
+
+            public bool IsInvokeRequired => !Looper.MainLooper.IsCurrentThread;
+            public OSAppTheme RequestedTheme => OSAppTheme.Light;
+            public string RuntimePlatform => Device.Android;
+
+            public void BeginInvokeOnMainThread(Action action) => Looper.MainLooper.Post(action);
+            public Ticker CreateTicker() => new HeadlessTicker();
+            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+            public string GetHash(string input) => GetMD5Hash(input);
+
+            public string GetMD5Hash(string input)
+            {
+                using (var md5 = MD5.Create())
+                {
+                    var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(input));
+                    var text = new StringBuilder();
+                    foreach (var b in hash)
+                        text.Append(b.ToString("x2"));
+                    return text.ToString();
+                }
+            }
+
+            public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+            {
+                switch (size)
+                {
+                    case NamedSize.Micro: return 10;
+                    case NamedSize.Small: return 14;
+                    case NamedSize.Medium: return 17;
+                    case NamedSize.Large: return 22;
+                    case NamedSize.Title: return 24;
+                    case NamedSize.Subtitle: return 16;
+                    case NamedSize.Caption: return 12;
+                    default: return 14;
+                }
+            }
+
+            public Color GetNamedColor(string name) => Color.Default;
+            public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => _http.GetStreamAsync(uri);
+            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public void OpenUriAction(Uri uri) => Console.WriteLine("Open " + uri);
+            public void QuitApplication() { }
+            public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
+
+            public void StartTimer(TimeSpan interval, Func<bool> callback)
+            {
+                Timer timer = null;
+                timer = new Timer(_ => Looper.MainLooper.Post(() =>
+                {
+                    if (timer != null && !callback())
+                    {
+                        timer.Dispose();
+                        timer = null;
+                    }
+                }), null, interval, interval);
+            }
+        }
+    }
+}
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public class FormsAppCompatActivity : Activity
+    {
+        Application _application;
+        Page _shownPage;
+        bool _started;
+
+        public static int TabLayoutResource { get; set; }
+        public static int ToolbarResource { get; set; }
+
+        protected void LoadApplication(Application application)
+        {
+            _application = application;
+            application.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    ShowMainPage();
+            };
+            ShowMainPage();
+        }
+
+        /// <summary>
+        /// The page on screen gets its Appearing, the one it replaces its Disappearing.
+        /// </summary>
+        void ShowMainPage()
+        {
+            var page = _application.MainPage;
+            if (page == _shownPage)
+                return;
+            _shownPage?.SendDisappearing();
+            _shownPage = page;
+            page?.SendAppearing();
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            if (_application == null)
+                return;
+            if (_started)
+                _application.SendResume();
+            else
+                _application.SendStart();
+            _started = true;
+        }
+    }
+}
