@@ -351,7 +351,7 @@ namespace Customer.Managers
 				if (responseString != null)
 				{
 					NotificationResponse response = JsonConvert.DeserializeObject<NotificationResponse>(responseString);
-					if (response != null)
+					if (response?.Notification != null)
 					{
 						// Shows the notification before returning true, so true means a
 						// notification was displayed.

@@ -45,7 +45,9 @@ namespace Customer.Managers
 
         public void StopWebSocketCommunication()
         {
-            // Only drops the reference; Stop is never called on the client.
+            // The stored URI goes too, so no reconnect follows the close.
+            _uri = null;
+            _wsClient?.Stop();
             _wsClient = null;
         }
 

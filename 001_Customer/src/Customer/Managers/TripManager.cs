@@ -171,11 +171,13 @@ namespace Customer.Managers
             UpdateTripStatus(EnumTripStatus.CarAssigned);
         }
 
+        /// <summary>
+        /// The trip is kept for the DriverCanceled view, whose OK button returns to idle.
+        /// </summary>
         public async Task DriverCanceled()
         {
             this._dataCommunicationManager.StopWebSocketCommunication();
-            this.CurrentTrip.Reset();
-            UpdateTripStatus(EnumTripStatus.NoOrder);
+            UpdateTripStatus(EnumTripStatus.DriverCanceled);
         }
 
         public async Task CustomerCanceled()
