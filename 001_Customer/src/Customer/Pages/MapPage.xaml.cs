@@ -709,6 +709,8 @@ namespace Customer.Pages
                 else
                 {
                     PickupAddress.SetUnknown();
+                    PickupAddress.Coords.GpsLat = latitude;
+                    PickupAddress.Coords.GpsLong = longitude;
                     var address = await CommunicationManager.GetAddressByLocation(new GpsCoordinates
                     {
                         GpsLat = latitude,

@@ -1,0 +1,123 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Android.OS;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CustomerDroid.Tests
+{
+    /// <summary>
+    /// What a user does on the phone: everything runs on the app's main thread.
+    /// </summary>
+    static class Phone
+    {
+        public static T OnMain<T>(Func<T> read)
+        {
+            T value = default;
+            Looper.MainLooper.Send(() => value = read());
+            return value;
+        }
+
+        public static void OnMain(Action action) => Looper.MainLooper.Send(action);
+
+        public static T WaitFor<T>(Func<T> read, Func<T, bool> until, int seconds = 15)
+        {
+            var deadline = DateTime.Now.AddSeconds(seconds);
+            T value;
+            while (!until(value = OnMain(read)) && DateTime.Now < deadline)
+                Thread.Sleep(100);
+            Assert.True(until(value), $"waited {seconds} s, last seen: {value}");
+            return value;
+        }
+
+        public static NavigationPage Detail => (NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail;
+
+        public static Customer.Pages.MapPage ShownMapPage => WaitFor(() => (Application.Current.MainPage as MasterDetailPage)?.Detail is NavigationPage navigation ? navigation.RootPage as Customer.Pages.MapPage : null, page => page != null);
+
+        public static Page TopModal => Application.Current.MainPage.Navigation.ModalStack.LastOrDefault();
+
+        public static T Find<T>(Element root) where T : Element =>
+            root is T found ? found : ((IElementController)root).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
+
+        static bool WiredTo(object control, string field, string handler) =>
+            control.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(control) is Delegate d &&
+            d.GetInvocationList().Any(h => h.Method.Name == handler);
+
+        static Element FindWired(Element root, string handler)
+        {
+            if (((root is Xamarin.Forms.Button || root is ImageButton) && WiredTo(root, "Clicked", handler)) ||
+                (root is Forms9Patch.Button && WiredTo(root, "Clicked", handler)))
+                return root;
+            return ((IElementController)root).LogicalChildren.Select(c => FindWired(c, handler)).FirstOrDefault(e => e != null);
+        }
+
+        /// <summary>
+        /// Taps the button under root that is wired to the handler of that name.
+        /// </summary>
+        public static void Tap(Element root, string handler) => OnMain(() =>
+        {
+            var button = FindWired(root, handler);
+            Assert.True(button != null, "no button wired to " + handler);
+            if (button is Forms9Patch.Button patch)
+                patch.GestureRecognizers.OfType<TapGestureRecognizer>().First().Command.Execute(null);
+            else
+                ((IButtonController)button).SendClicked();
+        });
+    }
+
+    /// <summary>
+    /// The dispatch server stand-in, run for one test on a free port of this machine.
+    /// </summary>
+    sealed class DispatchStandIn : IDisposable
+    {
+        readonly Process _process;
+
+        public string Url { get; }
+
+        public DispatchStandIn()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}/";
+
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
+            var server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/DispatchServer/bin", configuration, "net10.0/DispatchServer.dll"));
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --port {port} --speed-kmh 3000 --tick-ms 100")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            });
+            var deadline = DateTime.Now.AddSeconds(20);
+            while (DateTime.Now < deadline)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                        return;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            throw new TimeoutException("dispatch stand-in did not start");
+        }
+
+        public void Dispose()
+        {
+            _process.Kill(true);
+            _process.Dispose();
+        }
+    }
+}
