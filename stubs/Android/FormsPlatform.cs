@@ -49,6 +49,29 @@ namespace Xamarin.Forms
             }
         }
 
+        /// <summary>
+        /// The app's own storage, where Xamarin.Forms caches downloaded images.
+        /// </summary>
+        class FolderStorage : IIsolatedStorageFile
+        {
+            readonly string _root;
+
+            public FolderStorage(string root)
+            {
+                _root = root;
+                Directory.CreateDirectory(root);
+            }
+
+            string Full(string path) => Path.Combine(_root, path);
+
+            public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
+        }
+
         class HeadlessPlatformServices : IPlatformServices
         {
             static readonly HttpClient _http = new HttpClient();
@@ -91,7 +114,7 @@ namespace Xamarin.Forms
 
             public Color GetNamedColor(string name) => Color.Default;
             public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => _http.GetStreamAsync(uri);
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new FolderStorage(Path.Combine(Path.GetTempPath(), "app-cache"));
             public void OpenUriAction(Uri uri) => Console.WriteLine("Open " + uri);
             public void QuitApplication() { }
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(0, 0));
@@ -131,6 +154,19 @@ namespace Xamarin.Forms.Platform.Android
                 if (e.PropertyName == nameof(Application.MainPage))
                     ShowMainPage();
             };
+            // A modal page covers the page under it, and uncovers it when it is popped.
+            application.ModalPushed += (s, e) =>
+            {
+                var stack = application.MainPage.Navigation.ModalStack;
+                Disappear(stack.Count > 1 ? stack[stack.Count - 2] : application.MainPage);
+                Appear(e.Modal);
+            };
+            application.ModalPopped += (s, e) =>
+            {
+                Disappear(e.Modal);
+                var stack = application.MainPage.Navigation.ModalStack;
+                Appear(stack.Count > 0 ? stack[stack.Count - 1] : application.MainPage);
+            };
             ShowMainPage();
         }
 
@@ -142,9 +178,47 @@ namespace Xamarin.Forms.Platform.Android
             var page = _application.MainPage;
             if (page == _shownPage)
                 return;
-            _shownPage?.SendDisappearing();
+            Disappear(_shownPage);
             _shownPage = page;
+            Appear(page);
+        }
+
+        /// <summary>
+        /// A master-detail page shows its detail too; a navigation page passes it on itself.
+        /// </summary>
+        static void Appear(Page page)
+        {
             page?.SendAppearing();
+            if (page is MasterDetailPage masterDetail)
+                Appear(masterDetail.Detail);
+            if (page is NavigationPage navigation && !_watched.TryGetValue(navigation, out _))
+            {
+                // The pushed page covers the one under it; a pop uncovers the new top page.
+                _watched.Add(navigation, navigation);
+                navigation.Pushed += (s, e) =>
+                {
+                    var stack = navigation.Navigation.NavigationStack;
+                    if (stack.Count > 1)
+                        stack[stack.Count - 2].SendDisappearing();
+                    e.Page.SendAppearing();
+                };
+                navigation.Popped += (s, e) => { e.Page.SendDisappearing(); navigation.CurrentPage?.SendAppearing(); };
+                navigation.PoppedToRoot += (s, e) =>
+                {
+                    foreach (var popped in ((PoppedToRootEventArgs)e).PoppedPages)
+                        popped.SendDisappearing();
+                    navigation.CurrentPage?.SendAppearing();
+                };
+            }
+        }
+
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, NavigationPage> _watched = new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, NavigationPage>();
+
+        static void Disappear(Page page)
+        {
+            page?.SendDisappearing();
+            if (page is MasterDetailPage masterDetail)
+                Disappear(masterDetail.Detail);
         }
 
         protected override void OnStart()

@@ -1,4 +1,9 @@
 using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading;
+using dotMorten.Xamarin.Forms;
+using Plugin.LocalNotification;
 using Customer.Interfaces;
 using Customer.Model;
 using Customer.Pages;
@@ -72,6 +77,121 @@ namespace CustomerDroid.Tests
 
             WaitFor(() => TopModal, page => page == null);
             Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
+        }
+    
+        string ServerState() => new HttpClient().GetStringAsync(_server.Url + "stub/state").Result;
+
+        [Fact]
+        public void SeveralCarsFoundOneIsAcceptedThenTheTripIsCanceled()
+        {
+            var map = StartAt(44.4271287, 26.1002554);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Smardan");
+
+            CallTaxiFrom(map);
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarsFound);
+            Assert.Equal(3, OnMain(() => map.TripManager.CurrentTrip.ProposedCars.Count));
+            Tap(OnMain(() => Find<MapViewMultipleProposedCars>(map)), "AcceptCar_Clicked");
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarAssigned);
+
+            Tap(OnMain(() => Find<MapViewCarAssigned>(map)), "CancelTrip_Clicked");
+            Tap(WaitFor(() => TopModal as CancelTripConfirmationPage, page => page != null), "Yes_Clicked");
+
+            WaitFor(() => TopModal, page => page is ThankYouPage);
+            Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
+            Assert.Contains("\"State\":\"canceled\"", ServerState());
+        }
+
+        [Fact]
+        public void ProposedCarIsRejectedByHandAndByTimeout()
+        {
+            var map = StartAt(44.4787, 26.1127);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
+
+            CallTaxiFrom(map);
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
+            Tap(OnMain(() => Find<MapViewCarFound>(map)), "RejectCar_Clicked");
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.NoOrder);
+
+            CallTaxiFrom(map);
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.NoOrder, seconds: 30);
+            Assert.DoesNotContain("\"State\":\"proposed\"", ServerState());
+        }
+
+        [Fact]
+        public void OpenOrderIsResumedWhenTheAppStartsAgainAndTheDriverCancels()
+        {
+            var map = StartAt(44.4787, 26.1127);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
+            CallTaxiFrom(map);
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
+            Tap(OnMain(() => Find<MapViewCarFound>(map)), "AcceptCar_Clicked");
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarArrived);
+            var order = OnMain(() => map.TripManager.CurrentTrip.OrderIdentifier);
+
+            var again = StartAt(44.4787, 26.1127);
+            Assert.NotSame(map, again);
+            WaitFor(() => again.TripStatus, status => status == EnumTripStatus.CarArrived);
+            Assert.Equal(order, OnMain(() => again.TripManager.CurrentTrip.OrderIdentifier));
+
+            new HttpClient().PostAsync(_server.Url + "driver/" + order + "/cancel", null).Wait();
+            WaitFor(() => again.TripStatus, status => status == EnumTripStatus.DriverCanceled);
+            Tap(OnMain(() => Find<MapViewDriverCanceled>(again)), "Ok_Clicked");
+            WaitFor(() => TopModal, page => page is ThankYouPage);
+        }
+
+        [Fact]
+        public void DestinationIsSearchedAndPriced()
+        {
+            var map = StartAt(44.4271287, 26.1002554);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Smardan");
+            Tap(OnMain(() => Find<MapViewTopMiddleSelectLocation>(map)), "OnAddDestination_Clicked");
+            WaitFor(() => map.TripStatus, status => status == EnumTripStatus.SearchingDestination);
+            var search = OnMain(() => Find<MapViewSearchingDestination>(map));
+            var box = OnMain(() => search.FindByName<AutoSuggestBox>("suggestionBox"));
+
+            OnMain(() => box.Type("nowhere street"));
+            Thread.Sleep(2000);
+            Assert.Empty(OnMain(() => box.ItemsSource?.Cast<string>().ToList() ?? new System.Collections.Generic.List<string>()));
+
+            OnMain(() => box.Type("bulevardul unirii"));
+            WaitFor(() => box.ItemsSource?.Cast<string>().FirstOrDefault(), first => first == "Bulevardul Unirii");
+            OnMain(() => box.Choose("Bulevardul Unirii"));
+
+            WaitFor(() => search.Distance, distance => distance == " 0.78 Km");
+            Assert.Equal("1.94 RON", OnMain(() => search.Cost));
+        }
+
+        [Fact]
+        public void ServerNotificationAndPushMessageAreShown()
+        {
+            new HttpClient().PostAsync(_server.Url + "stub/notification", new StringContent("{\"Title\":\"Reducere\",\"Message\":\"10% azi\",\"BannerPicture\":\"b.png\"}")).Wait();
+            var map = StartAt(44.4271287, 26.1002554);
+
+            var modal = WaitFor(() => TopModal as NotificationModalPage, page => page != null);
+            Assert.Equal("Reducere", OnMain(() => modal.Notification.Title));
+
+            Plugin.FirebasePushNotification.CrossFirebasePushNotification.Current.ReceiveNotification(
+                new System.Collections.Generic.Dictionary<string, object> { ["title"] = "Salut", ["body"] = "Mesaj" });
+            Assert.Contains(NotificationCenter.Current.Shown, shown => shown.NotificationId == 305 && shown.Title == "Salut");
+        }
+
+        [Fact]
+        public void LostInternetShowsTheBannerUntilItIsBack()
+        {
+            var map = StartAt(44.4271287, 26.1002554);
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            try
+            {
+                WaitFor(() => map.IsInternetConnectionUnavaible, lost => lost, seconds: 40);
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+                Tap(OnMain(() => Find<MapViewBottomInternetConnection>(map)), "CheckInternetConnection_Clicked");
+                WaitFor(() => map.IsInternetConnectionUnavaible, lost => !lost);
+            }
+            finally
+            {
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            }
         }
     }
 }
