@@ -1,5 +1,6 @@
 // Stand-in for the taxi dispatch server that the phone app calls (REST under soc-*/v1 and the
 // order websocket). Usage: DispatchServer [--port 5080] [--data fleet.json] [--speed-kmh N] [--tick-ms N]
+// [--search-ms N]
 // As the driver: console lines "say ORDER TEXT" and "cancel ORDER", or POST /driver/{order}/message
 // and /driver/{order}/cancel. POST /stub/notification sets the notification served to the app;
 // GET /stub/state shows orders, chats, ratings and feedback.
@@ -32,7 +33,14 @@ async Task<JsonElement> Body(HttpRequest request) => await JsonSerializer.Deseri
 IResult Answer(object value) => Results.Json(value, Dispatch.Json);
 string Text(JsonElement body, string name) => body.TryGetProperty(name, out var value) && value.ValueKind == JsonValueKind.String ? value.GetString() : null;
 
-app.MapPost("/soc-customer/v1/neworder", async (HttpRequest r) => Answer(dispatch.NewOrder(await Body(r))));
+int searchMs = int.Parse(Arg("--search-ms", "0"));
+app.MapPost("/soc-customer/v1/neworder", async (HttpRequest r) =>
+{
+    // The time the dispatch takes to find cars.
+    var request = await Body(r);
+    await Task.Delay(searchMs);
+    return Answer(dispatch.NewOrder(request));
+});
 app.MapPost("/soc-customer/v1/acceptorder", async (HttpRequest r) =>
 {
     var body = await Body(r);

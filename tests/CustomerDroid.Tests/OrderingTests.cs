@@ -102,6 +102,29 @@ namespace CustomerDroid.Tests
         }
 
         [Fact]
+        public void SearchIsCanceledBeforeTheDispatchAnswers()
+        {
+            using (var slow = new DispatchStandIn("--search-ms 8000"))
+            {
+                DroidHost.DroidHost.Start(grantLocation: true, slow.Url, 44.4787, 26.1127);
+                var map = ShownMapPage;
+                OnMain(() => DependencyService.Get<ICustomerDetailsManager>().UpdateCustomer(new CustomerDetails { Name = "Ana Pop", PhoneNumber = "0722000000", Email = "ana@example.com" }));
+                WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
+
+                CallTaxiFrom(map);
+                var searching = OnMain(() => Find<MapViewBottomSearchingCar>(map));
+                WaitFor(() => searching.IsVisible, visible => visible);
+                WaitFor(() => searching.FindByName<Forms9Patch.Button>("callTaxiBtn").IsEnabled, enabled => !enabled);
+                WaitFor(() => searching.FindByName<Forms9Patch.Button>("callTaxiBtn").IsEnabled, enabled => enabled);
+                Tap(searching, "CancelSearch_Clicked");
+
+                WaitFor(() => searching.IsVisible, visible => !visible);
+                Thread.Sleep(8000);
+                Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
+            }
+        }
+
+        [Fact]
         public void ProposedCarIsRejectedByHandAndByTimeout()
         {
             var map = StartAt(44.4787, 26.1127);

@@ -82,7 +82,7 @@ namespace CustomerDroid.Tests
 
         public string Url { get; }
 
-        public DispatchStandIn()
+        public DispatchStandIn(string options = "")
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -92,7 +92,7 @@ namespace CustomerDroid.Tests
 
             var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
             var server = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/DispatchServer/bin", configuration, "net10.0/DispatchServer.dll"));
-            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --port {port} --speed-kmh 3000 --tick-ms 100")
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{server}\" --port {port} --speed-kmh 3000 --tick-ms 100 {options}")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
