@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.App;
@@ -17,8 +18,18 @@ namespace DroidHost
     /// </summary>
     public static class DroidHost
     {
-        public static MainActivity Start(bool grantLocation, string server = "http://127.0.0.1:5080/", double latitude = 44.4271287, double longitude = 26.1002554)
+        /// <summary>
+        /// The app's private folder is its home: a new one is a fresh install, the same one a
+        /// restart.
+        /// </summary>
+        public static MainActivity Start(bool grantLocation, string server = "http://127.0.0.1:5080/", double latitude = 44.4271287, double longitude = 26.1002554, string appFolder = null)
         {
+            appFolder = appFolder ?? Directory.CreateTempSubdirectory("app-").FullName;
+            Environment.SetEnvironmentVariable("HOME", appFolder);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", null);
+            // Where the app's personal folder lies under its home here.
+            Directory.CreateDirectory(Path.Combine(appFolder, "Documents"));
+
             // A fresh install: nothing granted until the user answers the dialog.
             Application.SetPermission(Android.Manifest.Permission.AccessCoarseLocation, false);
             Application.SetPermission(Android.Manifest.Permission.AccessFineLocation, false);
@@ -60,6 +71,7 @@ namespace DroidHost
 
         /// <summary>
         /// Usage: DroidHost [--deny-location] [--server URL] [--location LAT,LON]
+        /// The app keeps its data in ~/.droidhost between runs.
         /// </summary>
         public static void Main(string[] args)
         {
@@ -76,7 +88,7 @@ namespace DroidHost
             int serverAt = Array.IndexOf(args, "--server");
             string server = serverAt >= 0 && serverAt + 1 < args.Length ? args[serverAt + 1] : "http://127.0.0.1:5080/";
 
-            Start(grant, server, latitude, longitude);
+            Start(grant, server, latitude, longitude, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".droidhost"));
 
             string shown = null;
             using (var stop = new ManualResetEventSlim())

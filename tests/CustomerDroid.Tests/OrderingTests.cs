@@ -20,21 +20,7 @@ namespace CustomerDroid.Tests
 
         public void Dispose() => _server.Dispose();
 
-        MapPage StartAt(double latitude, double longitude)
-        {
-            DroidHost.DroidHost.Start(grantLocation: true, _server.Url, latitude, longitude);
-            var map = ShownMapPage;
-            OnMain(() => DependencyService.Get<ICustomerDetailsManager>().UpdateCustomer(new CustomerDetails { Name = "Ana Pop", PhoneNumber = "0722000000", Email = "ana@example.com" }));
-            return map;
-        }
-
-        void CallTaxiFrom(MapPage map)
-        {
-            Tap(OnMain(() => Find<MapViewBottomSelectLocation>(map)), "CallTaxi_Clicked");
-            var confirm = WaitFor(() => Detail.CurrentPage as ChangePickupAddressPage, page => page != null);
-            OnMain(() => confirm.FindByName<Entry>("entryStreetNumber").Text = "3");
-            Tap(confirm, "CallTaxi_Clicked");
-        }
+        MapPage StartAt(double latitude, double longitude, string appFolder = null) => StartWithDetails(_server.Url, latitude, longitude, appFolder);
 
         [Fact]
         public void PickupAddressAndCarsComeFromTheMapPosition()
@@ -106,9 +92,7 @@ namespace CustomerDroid.Tests
         {
             using (var slow = new DispatchStandIn("--search-ms 8000"))
             {
-                DroidHost.DroidHost.Start(grantLocation: true, slow.Url, 44.4787, 26.1127);
-                var map = ShownMapPage;
-                OnMain(() => DependencyService.Get<ICustomerDetailsManager>().UpdateCustomer(new CustomerDetails { Name = "Ana Pop", PhoneNumber = "0722000000", Email = "ana@example.com" }));
+                var map = StartWithDetails(slow.Url, 44.4787, 26.1127);
                 WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
 
                 CallTaxiFrom(map);
@@ -144,7 +128,8 @@ namespace CustomerDroid.Tests
         [Fact]
         public void OpenOrderIsResumedWhenTheAppStartsAgainAndTheDriverCancels()
         {
-            var map = StartAt(44.4787, 26.1127);
+            var phone = System.IO.Directory.CreateTempSubdirectory("app-").FullName;
+            var map = StartAt(44.4787, 26.1127, phone);
             WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
             CallTaxiFrom(map);
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
@@ -152,7 +137,7 @@ namespace CustomerDroid.Tests
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarArrived);
             var order = OnMain(() => map.TripManager.CurrentTrip.OrderIdentifier);
 
-            var again = StartAt(44.4787, 26.1127);
+            var again = StartAt(44.4787, 26.1127, phone);
             Assert.NotSame(map, again);
             WaitFor(() => again.TripStatus, status => status == EnumTripStatus.CarArrived);
             Assert.Equal(order, OnMain(() => again.TripManager.CurrentTrip.OrderIdentifier));

@@ -38,6 +38,53 @@ namespace CustomerDroid.Tests
             return value;
         }
 
+        /// <summary>
+        /// The app started on a fresh install whose customer has entered their details.
+        /// </summary>
+        public static Customer.Pages.MapPage StartWithDetails(string server, double latitude, double longitude, string appFolder = null)
+        {
+            DroidHost.DroidHost.Start(grantLocation: true, server, latitude, longitude, appFolder);
+            var map = ShownMapPage;
+            OnMain(() => DependencyService.Get<Customer.Interfaces.ICustomerDetailsManager>().UpdateCustomer(new Customer.Model.CustomerDetails { Name = "Ana Pop", PhoneNumber = "0722000000", Email = "ana@example.com" }));
+            return map;
+        }
+
+        public static void CallTaxiFrom(Customer.Pages.MapPage map)
+        {
+            Tap(OnMain(() => Find<Customer.Views.MapViewBottomSelectLocation>(map)), "CallTaxi_Clicked");
+            var confirm = WaitFor(() => Detail.CurrentPage as Customer.Pages.ChangePickupAddressPage, page => page != null);
+            OnMain(() => confirm.FindByName<Entry>("entryStreetNumber").Text = "3");
+            Tap(confirm, "CallTaxi_Clicked");
+        }
+
+        /// <summary>
+        /// Orders from the one-car place and waits until the car has arrived.
+        /// </summary>
+        public static Customer.Pages.MapPage OrderUntilArrived(string server)
+        {
+            var map = StartWithDetails(server, 44.4787, 26.1127);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
+            CallTaxiFrom(map);
+            WaitFor(() => map.TripStatus, status => status == Customer.Model.EnumTripStatus.CarFound);
+            Tap(OnMain(() => Find<Customer.Views.MapViewCarFound>(map)), "AcceptCar_Clicked");
+            WaitFor(() => map.TripStatus, status => status == Customer.Model.EnumTripStatus.CarArrived);
+            return map;
+        }
+
+        /// <summary>
+        /// The row of a list as the list shows it.
+        /// </summary>
+        public static Cell Row(ListView list, int index) => OnMain(() => list.TemplatedItems[index]);
+
+        /// <summary>
+        /// Picks a row in the side menu.
+        /// </summary>
+        public static void OpenMenu(string name) => OnMain(() =>
+        {
+            var menu = (Customer.Pages.MenuPage)((MasterDetailPage)Application.Current.MainPage).Master;
+            Find<ListView>(menu).SelectedItem = menu.NavigationList.First(item => item.Name == name);
+        });
+
         public static NavigationPage Detail => (NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail;
 
         public static Customer.Pages.MapPage ShownMapPage => WaitFor(() => (Application.Current.MainPage as MasterDetailPage)?.Detail is NavigationPage navigation ? navigation.RootPage as Customer.Pages.MapPage : null, page => page != null);
