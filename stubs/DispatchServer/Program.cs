@@ -3,7 +3,7 @@
 // [--search-ms N]
 // As the driver: console lines "say ORDER TEXT" and "cancel ORDER", or POST /driver/{order}/message
 // and /driver/{order}/cancel. POST /stub/notification sets the notification served to the app;
-// GET /stub/state shows orders, chats, ratings and feedback.
+// GET /stub/state shows orders, chats, ratings, feedback, cards and payments.
 using System.Net.WebSockets;
 using System.Text.Json;
 using DispatchServer;
@@ -89,6 +89,39 @@ app.MapGet("/soc-geocoding/v1/locationsbyaddress/{lon}/{lat}/{*text}", (string l
 app.MapGet("/soc-geocoding/v1/addressbylocation/{lon}/{lat}", (string lon, string lat) => Answer(dispatch.AddressByLocation(Gps.FromPath(lon, lat))));
 app.MapGet("/soc-geocoding/v1/nationallocation/{lon}/{lat}", (string lon, string lat) => Answer(new { StatusCode = 0, IsNationalLocation = dispatch.IsNational(Gps.FromPath(lon, lat)) }));
 
+// The payment provider: a billing service, so it keeps the cards the app adds and answers every
+// payment unpaid, unless a test has asked for the next one to be paid (POST /stub/pay-next).
+var cards = new System.Collections.Concurrent.ConcurrentDictionary<string, JsonElement>();
+var payments = new System.Collections.Concurrent.ConcurrentQueue<JsonElement>();
+bool payNext = false;
+app.MapGet("/soc-payment/v1/serverstatus", () => Answer(new { StatusCode = 0, StatusMessage = "" }));
+app.MapPost("/soc-payment/v1/storepaymentmethod", async (HttpRequest r) =>
+{
+    var card = await Body(r);
+    var number = Text(card, "CardNumber") ?? "";
+    if (number.Length < 12 || !number.All(char.IsDigit) || string.IsNullOrEmpty(Text(card, "CardIdentifier")))
+        return Answer(new { StatusCode = 1, StatusMessage = "Card nevalid" });
+    cards[Text(card, "CardIdentifier")] = card;
+    return Answer(new { StatusCode = 0, StatusMessage = "" });
+});
+app.MapPost("/soc-payment/v1/removepaymentmethod", async (HttpRequest r) =>
+    Answer(cards.TryRemove(Text(await Body(r), "CardIdentifier") ?? "", out _) ? new { StatusCode = 0, StatusMessage = "" } : new { StatusCode = 1, StatusMessage = "Card necunoscut" }));
+app.MapPost("/soc-payment/v1/pay", async (HttpRequest r) =>
+{
+    var payment = await Body(r);
+    payments.Enqueue(payment);
+    var identifier = "pay-" + payments.Count;
+    if (!cards.ContainsKey(Text(payment, "CardIdentifier") ?? ""))
+        return Answer(new { StatusCode = 2, StatusMessage = "Card necunoscut", PaymentIdentifier = identifier });
+    if (payNext)
+    {
+        payNext = false;
+        return Answer(new { StatusCode = 0, StatusMessage = "", PaymentIdentifier = identifier });
+    }
+    return Answer(new { StatusCode = 1, StatusMessage = "Plata nu a fost efectuata.", PaymentIdentifier = identifier });
+});
+app.MapPost("/stub/pay-next", () => { payNext = true; return Results.Ok(); });
+
 app.Map("/connect/{order}", async (HttpContext context, string order) =>
 {
     if (!context.WebSockets.IsWebSocketRequest)
@@ -144,7 +177,9 @@ app.MapGet("/stub/state", () => Answer(new
 {
     Orders = dispatch.Orders.Values.Select(o => new { o.OrderIdentifier, o.DeviceId, o.State, Car = o.AssignedCar?.CarIdentifier, o.Chat }),
     dispatch.Ratings,
-    dispatch.Feedback
+    dispatch.Feedback,
+    Cards = cards.Keys,
+    Payments = payments
 }));
 
 _ = Task.Run(async () =>
