@@ -10,7 +10,7 @@ namespace Customer;
 public class AccessControlFilter : ActionFilterAttribute
 {
 	// check that the signed-in user's account is still valid
-	public override async void OnActionExecuting(ActionExecutingContext filterContext)
+	public override void OnActionExecuting(ActionExecutingContext filterContext)
     {
 		try
 		{
@@ -20,7 +20,7 @@ public class AccessControlFilter : ActionFilterAttribute
 			AppDbContext con = filterContext.HttpContext.RequestServices.GetService<AppDbContext>();
 			ClientManagerDAL _manager = new ClientManagerDAL(con);
 
-			var clientdetails = await _manager.VerifyClientLogin(new Data_Access.Models.Admin.Customers { CustomerEmail = appEmail });
+			var clientdetails = _manager.VerifyClientLogin(new Data_Access.Models.Admin.Customers { CustomerEmail = appEmail }).GetAwaiter().GetResult();
 
 			//check user is deleted or not
 			if (clientdetails != null)

@@ -1,6 +1,5 @@
 using Data_Access.Customer;
 using Data_Access.Models.Admin;
-using Data_Access.RequestClass;
 using Data_Access.DB_Context;
 using Microsoft.AspNetCore.Mvc;
 

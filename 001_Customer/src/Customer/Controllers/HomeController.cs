@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Mvc;
 
 using System.Security.Claims;
-using Google.Authenticator;
 
 using Microsoft.Extensions.Options;
 

@@ -1,7 +1,6 @@
 using Data_Access.Customer;
 using Data_Access.DB_Context;
 using Data_Access.Models.Admin;
-using Google.Authenticator;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
@@ -10,6 +9,7 @@ using System.Security.Claims;
 namespace Customer.Controllers
 {
     [Authorize(AuthenticationSchemes = CookieAuthenticationDefaults.AuthenticationScheme)]
+    [AccessControlFilter]
     public class MediaManagerController : Controller
     {
         private Data_Access.DB_Context.AppDbContext _dbContext;

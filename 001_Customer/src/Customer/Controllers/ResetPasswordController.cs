@@ -1,7 +1,6 @@
 using Data_Access.Admin;
 using Data_Access.Customer;
 using Data_Access.DB_Context;
-using Data_Access.Email;
 using Data_Access.Helper;
 using Data_Access.Models.Admin;
 using Microsoft.AspNetCore.Mvc;

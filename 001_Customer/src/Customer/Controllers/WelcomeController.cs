@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Mvc;
 namespace Customer.Controllers
 {
     [Authorize(AuthenticationSchemes = CookieAuthenticationDefaults.AuthenticationScheme)]
+    [AccessControlFilter]
     public class WelcomeController : Controller
     {
         public IActionResult Index()
