@@ -242,7 +242,7 @@ namespace Customer
         protected void GetIkoi() {
 
             MySQLClass.MySQLC db = new MySQLClass.MySQLC();
-            bool result = db.Connect("dbhost.example", "websql", "root", "YOUR_MYSQL_PASSWORD");
+            bool result = db.Connect(Properties.Settings.Default.mysqlsrv, Properties.Settings.Default.tbsdb, Properties.Settings.Default.mysqluser, Properties.Settings.Default.mysqlpass);
 
             int count = 5;
             int type = 0;
@@ -291,7 +291,7 @@ namespace Customer
                 ht.Add("post_title", dr["post_title"].ToString());
 
                 tasks.Add(ht);
-                if (++i > count) break;
+                if (++i >= count) break;
             }
             JavaScriptSerializer js = new JavaScriptSerializer();
 

@@ -84,7 +84,7 @@ namespace Customer
             ltCalender.Text += HttpUtility.HtmlEncode(txtStart.Text) + " - " + HttpUtility.HtmlEncode(txtFinish.Text) + "<br/>";
             tblcust.Clear();
             cmd.Parameters.Clear();
-            cmd.CommandText = "select JobDate, Morning, DayTime, Afternoon, scNote from tblschedule where CustomerID = ?cid";
+            cmd.CommandText = "select JobDate, Morning, DayTime, Afternoon, scNote from tblSchedule where CustomerID = ?cid";
             cmd.CommandText += " and JobDate >= ?startdate ";
             cmd.CommandText += " and JobDate <= ?finishdate";
             cmd.Parameters.AddWithValue("startdate", txtStart.Text.Replace('/', '-'));

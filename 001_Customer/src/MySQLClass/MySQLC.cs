@@ -90,7 +90,7 @@ namespace MySQLClass
 
         public virtual bool Connect(string dbname)
         {
-            return Connect("dbserver.example", dbname, "root", "<password>" );
+            return Connect(Customer.Properties.Settings.Default.mysqlsrv, dbname, Customer.Properties.Settings.Default.mysqluser, Customer.Properties.Settings.Default.mysqlpass);
 
 
         }
