@@ -6,7 +6,7 @@ namespace CUSTOMER
 {
     class DBCONN
     {
-        string source = "Data Source=203.0.113.10;Initial Catalog=QUICKN;USER ID=sqlsa;PASSWORD=<DB_PASSWORD>";
+        string source = System.Configuration.ConfigurationManager.ConnectionStrings["QUICKN"].ConnectionString;
 
         SqlConnection conn;
 

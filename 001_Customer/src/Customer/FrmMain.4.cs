@@ -10,14 +10,9 @@ using System.Globalization;
 namespace CUSTOMER
 {
     [PermissionSet(SecurityAction.Demand, Name = "FullTrust")]
-    [ComVisible(true)]
     public partial class FrmMain : Form
     {
 
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         //고객정보수정
         private void cmdMemSave_Click(object sender, EventArgs e)

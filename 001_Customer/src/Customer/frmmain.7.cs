@@ -9,14 +9,6 @@ namespace CUSTOMER
 {
     public partial class FrmMain : Form
     {
-        /// <summary>
-        /// Doubles each single quote so the value stays inside one quoted SQL literal, e.g. O'Neil
-        /// becomes O''Neil. Null becomes an empty string.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? "" : value.Replace("'", "''");
-        }
 
         private void button15_Click(object sender, EventArgs e)
         {
