@@ -21,7 +21,7 @@ CREATE TABLE [dbo].[N_CUSTOMER_CUST] (seq int identity(1,1) primary key, f_seq i
     F_CUST_TELNO varchar(20), F_CUST_DEPT nvarchar(50), F_CUST_EMAIL nvarchar(100), F_LAT float, F_LNG float, F_CUSTSEQ int)
 CREATE TABLE [dbo].[N_SEQ] (f_bran_cd varchar(5) NOT NULL PRIMARY KEY, f_seq int)
 CREATE TABLE [dbo].[N_ORDER] (
-    f_seq int NOT NULL PRIMARY KEY,
+    f_seq int identity(1,1) primary key,
     F_BRAN_CALLCD nvarchar(200),
     F_BRAN_CD nvarchar(200),
     F_BRAN_CD1 nvarchar(200),
@@ -124,7 +124,7 @@ INSERT INTO N_BANK VALUES ('088', N'신한은행')
 INSERT INTO N_CODE VALUES ('017', '01', N'개인', 'N'), ('017', '02', N'법인', 'N')
 INSERT INTO N_CODE VALUES ('022', '00', N'접수', 'N'), ('022', '01', N'대기', 'N'), ('022', '02', N'배차', 'N'), ('022', '16', N'완료', 'N'), ('022', '17', N'예약', 'N'), ('022', '18', N'취소', 'N')
 INSERT INTO N_CODE VALUES ('023', '1', N'편도', 'N'), ('023', '2', N'왕복', 'N'), ('023', '3', N'경유', 'N')
-INSERT INTO N_CODE VALUES ('024', '1', N'오토바이', 'N'), ('024', '2', N'다마스', 'N'), ('024', '3', N'라보', 'N'), ('024', '4', N'백화점', 'N')
+INSERT INTO N_CODE VALUES ('024', '01', N'오토바이', 'N'), ('024', '02', N'다마스', 'N'), ('024', '03', N'라보', 'N'), ('024', '04', N'백화점', 'N')
 INSERT INTO N_CODE VALUES ('025', '1', N'서류', 'N'), ('025', '2', N'소화물', 'N')
 INSERT INTO N_CODE VALUES ('008', '1', N'선불', 'N'), ('008', '2', N'착불', 'N'), ('008', '3', N'신용', 'N'), ('008', '6', N'적립금', 'N')
 INSERT INTO N_COMPANY VALUES ('00001', N'본점', '1', '1', '01012345678', '0212345678', '00001')
@@ -132,10 +132,19 @@ INSERT INTO N_COMPANY_MANAGE VALUES ('00001', '0800', '2000', '1')
 INSERT INTO N_COMPANY_FEE VALUES ('00001', 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10)
 INSERT INTO N_COMPANY_BRANFEE VALUES ('00001', 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10, 10)
 INSERT INTO N_SEQ VALUES ('00001', 1000)
+INSERT INTO N_CUSTOMER (F_BRAN_CD, F_CUST_CD, F_CUST_GB, F_CUST_ID, F_CUST_PWD, F_CUST_COMPNM, F_CUST_CLASS, F_CUST_PRS, F_CUST_DEPT, F_CUST_TELNO, F_CUST_HPNO, F_CUST_EMAIL,
+    F_CUST_ADDRDONG, F_CUST_ADDRDONGNM, F_CUST_POSTNO, F_CUST_ADDR, F_PAY_GBN, F_CUST_BANKCD, F_CUST_DEPNO, F_CUST_DEPNO_NAME, f_cust_amt, F_LAT, F_LNG, F_CUST_AUTH, F_CUST_CARGB, F_DELYN, F_GBN)
+    VALUES ('00001', '1', '003', 'demo', '1234', N'예시물류', '01', N'홍길동', N'총무', '0212345678', '01011112222', 'demo@example.com',
+    '1114010300', N'명동1가', '04524', N'서울 중구 명동1가 1', '1', '004', '123-456', N'홍길동', 50000, 37.5636, 126.9826, '01', '01', 'N', '4')
+INSERT INTO N_CUSTOMER (F_BRAN_CD, F_CUST_CD, F_CUST_GB, F_CUST_ID, F_CUST_PWD, F_CUST_COMPNM, F_CUST_CLASS, F_CUST_PRS, F_CUST_DEPT, F_CUST_TELNO, F_CUST_HPNO, F_CUST_EMAIL,
+    F_CUST_ADDRDONG, F_CUST_ADDRDONGNM, F_CUST_POSTNO, F_CUST_ADDR, F_PAY_GBN, F_CUST_BANKCD, f_cust_amt, F_LAT, F_LNG, F_CUST_AUTH, F_CUST_CARGB, F_DELYN, F_GBN)
+    VALUES ('00001', '2', '003', 'staff', '1234', N'예시물류', '01', N'김직원', N'총무', '0212345679', '01033334444', 'staff@example.com',
+    '1168010100', N'역삼동', '06236', N'서울 강남구 역삼동 2', '1', '004', 0, 37.5000, 127.0365, '02', '01', 'N', '4')
+INSERT INTO N_CUSTOMER_DEPT VALUES (1, 2)
 INSERT INTO N_KISA VALUES (1, N'박기사', '01099998888')
-INSERT INTO N_BRAN_DTS VALUES ('00001', '1', 0, 5, 8000, 80), ('00001', '1', 5, 10, 12000, 120), ('00001', '1', 10, 100, 20000, 200)
-INSERT INTO N_BRAN_DTS VALUES ('00001', '2', 0, 5, 15000, 150), ('00001', '2', 5, 10, 20000, 200), ('00001', '2', 10, 100, 30000, 300)
-INSERT INTO N_BRAN_DTS VALUES ('00001', '3', 0, 5, 20000, 200), ('00001', '3', 5, 10, 25000, 250), ('00001', '3', 10, 100, 40000, 400)
+INSERT INTO N_BRAN_DTS VALUES ('00001', '01', 0, 5, 8000, 80), ('00001', '01', 5, 10, 12000, 120), ('00001', '01', 10, 100, 20000, 200)
+INSERT INTO N_BRAN_DTS VALUES ('00001', '02', 0, 5, 15000, 150), ('00001', '02', 5, 10, 20000, 200), ('00001', '02', 10, 100, 30000, 300)
+INSERT INTO N_BRAN_DTS VALUES ('00001', '03', 0, 5, 20000, 200), ('00001', '03', 5, 10, 25000, 250), ('00001', '03', 10, 100, 40000, 400)
 INSERT INTO n_kongi (f_title, f_bigo, f_regdte, f_gbn) VALUES (N'설 연휴 안내', N'연휴 기간에는 접수가 일찍 마감됩니다.', '20260101', 'G')
 INSERT INTO N_POST VALUES ('04524', '1114010300', N'명동1가', N'서울 중구 명동1가', N'명동', '00001')
 INSERT INTO N_POST VALUES ('06236', '1168010100', N'역삼동', N'서울 강남구 역삼동', N'역삼', '00001')

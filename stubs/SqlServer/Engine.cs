@@ -157,7 +157,15 @@ sealed class Engine
             }
             if (Regex.IsMatch(statement, @"^\s*SET\s+(NOCOUNT|ANSI_\w+|QUOTED_IDENTIFIER|ARITHABORT|TEXTSIZE|DATEFORMAT|LANGUAGE|XACT_ABORT|TRANSACTION\s+ISOLATION|CONCAT_NULL_YIELDS_NULL|IMPLICIT_TRANSACTIONS|LOCK_TIMEOUT|DEADLOCK_PRIORITY)\b", RegexOptions.IgnoreCase))
                 continue;
-            string sql = TSql.Rewrite(statement);
+            string sql;
+            try
+            {
+                sql = TSql.Rewrite(statement);
+            }
+            catch (Exception e) when (e is ArgumentException || e is FormatException)
+            {
+                throw new SqlError(102, "Incorrect syntax: " + e.Message + " [" + statement + "]");
+            }
             sql = Regex.Replace(sql, @"^\s*BEGIN\s+TRAN(SACTION)?\b.*$", "BEGIN", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"^\s*COMMIT(\s+TRAN(SACTION)?)?\b.*$", "COMMIT", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"^\s*ROLLBACK(\s+TRAN(SACTION)?)?\b.*$", "ROLLBACK", RegexOptions.IgnoreCase);

@@ -1083,6 +1083,7 @@ namespace CUSTOMER
             this.T_ORDER_RSVTIME.Size = new System.Drawing.Size(150, 21);
             this.tabPage1.Controls.Add(this.T_ORDER_RSVTIME);
             this.T_ORDER_RSVDTE.Name = "T_ORDER_RSVDTE";
+            this.T_ORDER_RSVDTE.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_ORDER_RSVDTE.Location = new System.Drawing.Point(164, 256);
             this.T_ORDER_RSVDTE.Size = new System.Drawing.Size(130, 21);
             this.tabPage1.Controls.Add(this.T_ORDER_RSVDTE);
@@ -1248,6 +1249,7 @@ namespace CUSTOMER
             this.label104.Size = new System.Drawing.Size(90, 20);
             this.tabPage1.Controls.Add(this.label104);
             this.T_REGDTE1.Name = "T_REGDTE1";
+            this.T_REGDTE1.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTE1.Location = new System.Drawing.Point(8, 8);
             this.T_REGDTE1.Size = new System.Drawing.Size(130, 21);
             this.tabPage2.Controls.Add(this.T_REGDTE1);
@@ -1257,6 +1259,7 @@ namespace CUSTOMER
             this.label13.Size = new System.Drawing.Size(90, 20);
             this.tabPage2.Controls.Add(this.label13);
             this.T_REGDTE.Name = "T_REGDTE";
+            this.T_REGDTE.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTE.Location = new System.Drawing.Point(240, 8);
             this.T_REGDTE.Size = new System.Drawing.Size(130, 21);
             this.tabPage2.Controls.Add(this.T_REGDTE);
@@ -1794,6 +1797,7 @@ namespace CUSTOMER
             this.button12.Size = new System.Drawing.Size(90, 24);
             this.tabPage7.Controls.Add(this.button12);
             this.T_REGDTE3.Name = "T_REGDTE3";
+            this.T_REGDTE3.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTE3.Location = new System.Drawing.Point(200, 321);
             this.T_REGDTE3.Size = new System.Drawing.Size(130, 21);
             this.tabPage7.Controls.Add(this.T_REGDTE3);
@@ -1803,6 +1807,7 @@ namespace CUSTOMER
             this.label66.Size = new System.Drawing.Size(90, 20);
             this.tabPage7.Controls.Add(this.label66);
             this.T_REGDTE2.Name = "T_REGDTE2";
+            this.T_REGDTE2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTE2.Location = new System.Drawing.Point(432, 321);
             this.T_REGDTE2.Size = new System.Drawing.Size(130, 21);
             this.tabPage7.Controls.Add(this.T_REGDTE2);
@@ -2062,6 +2067,7 @@ namespace CUSTOMER
             this.label55.Size = new System.Drawing.Size(90, 20);
             this.tabPage6.Controls.Add(this.label55);
             this.T_REGDTED1.Name = "T_REGDTED1";
+            this.T_REGDTED1.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTED1.Location = new System.Drawing.Point(230, 869);
             this.T_REGDTED1.Size = new System.Drawing.Size(130, 21);
             this.tabPage6.Controls.Add(this.T_REGDTED1);
@@ -2071,6 +2077,7 @@ namespace CUSTOMER
             this.label56.Size = new System.Drawing.Size(90, 20);
             this.tabPage6.Controls.Add(this.label56);
             this.T_REGDTED.Name = "T_REGDTED";
+            this.T_REGDTED.Format = System.Windows.Forms.DateTimePickerFormat.Short;
             this.T_REGDTED.Location = new System.Drawing.Point(462, 869);
             this.T_REGDTED.Size = new System.Drawing.Size(130, 21);
             this.tabPage6.Controls.Add(this.T_REGDTED);
