@@ -65,6 +65,8 @@ namespace CustomerDesktop.Tests
         {
             // The program is written for a Korean system: its dates are read year first.
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ko-KR");
+            // Started from its folder, where brand.txt names the branch.
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             // A new start of the program: its static start counter begins at zero.
             typeof(FrmMain).GetField("count", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             _watch.Tick += (s, e) => Answer();
@@ -95,7 +97,7 @@ namespace CustomerDesktop.Tests
 
         static IEnumerable<Control> Controls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
-        public T Get<T>(string name) => (T)typeof(FrmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
+        public T Get<T>(string name) => (T)typeof(FrmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
 
         public string this[string name]
         {

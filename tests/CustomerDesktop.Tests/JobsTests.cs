@@ -1,4 +1,5 @@
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using CUSTOMER;
@@ -71,18 +72,70 @@ namespace CustomerDesktop.Tests
                 desk.Get<ComboBox>("F_ETC1").SelectedIndex = 1;
                 Assert.Equal("15,000", desk["T_FARE"]);
 
+                int orders = System.Convert.ToInt32(Scalar("select count(*) from N_ORDER"));
                 desk.Get<ComboBox>("F_ETC3").SelectedIndex = 2;
                 desk.Click("cmdOrder");
                 Assert.Contains(desk.Messages, m => m.Contains("개발중입니다"));
-                Assert.Equal(0, System.Convert.ToInt32(Scalar("select count(*) from N_ORDER")));
+                Assert.Equal(orders, System.Convert.ToInt32(Scalar("select count(*) from N_ORDER")));
 
                 desk.Get<ComboBox>("F_ETC3").SelectedIndex = 0;
                 desk.Click("cmdOrder");
                 Assert.Equal(1, desk.Get<TabControl>("tabControl1").SelectedIndex);
-                Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER"));
+                Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER order by f_seq desc"));
 
                 desk.Click("cmdInq");
                 Assert.Equal("명동1가", desk.Get<DataGridView>("dataGridView1").Rows[0].Cells["F_CUST_ADDRDONGNM1"].Value);
+            }
+        }
+    
+        [Fact]
+        public void MemberRegistersThenWithdrawsFromTheBalance()
+        {
+            Desk.SavedLogin("", "");
+            using (var desk = new Desk())
+            {
+                desk.OnDialog = dialog => (dialog as FrmPost)?.Pick();
+                desk["txtemail"] = "new@example.com";
+                desk["txtpwd"] = "pw";
+                desk["txthpno"] = "010-5555-6666";
+                desk["txtname"] = "이신규";
+                desk["f_dong2"] = "종로";
+                desk.Enter("f_dong2");
+                desk["f_addr2_d"] = "3층";
+                desk.Click("cmdMemSave");
+                Assert.Contains(desk.Messages, m => m.Contains("저장되었습니다"));
+                Assert.Equal("서울 종로구 종로1가 ", Scalar("select F_CUST_ADDR from N_CUSTOMER where F_CUST_EMAIL = 'new@example.com'"));
+                desk.Click("cmdLogin");
+                Assert.True(desk.Get<TabPage>("tabPage1").Enabled);
+            }
+
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                desk.OnDialog = dialog => (dialog as FrmMileOut)?.Withdraw("10,000");
+                desk.Click("button13");
+                Assert.Equal("40,000", desk["txtamt"]);
+                Assert.Equal(10000, System.Convert.ToInt32(Scalar("select f_amt from N_MILEOUT where f_cust_seq = 1")));
+            }
+        }
+
+        [Fact]
+        public void NoticesAndThePurchaseCalculator()
+        {
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                desk.Click("cmdInq1");
+                var notices = desk.Get<DataGridView>("dataGridView2");
+                Assert.Equal(1, notices.Rows.Count);
+                notices.CurrentCell = notices.Rows[0].Cells["f_title"];
+                desk.Click("dataGridView2");
+                Assert.Equal("설 연휴 안내", desk["t_title"]);
+
+                desk.Get<ComboBox>("t_cnt").SelectedIndex = 2;
+                desk.Get<ComboBox>("t_cnt2").SelectedIndex = 1;
+                Assert.Equal(Color.LightYellow, desk.Get<Button>("b_cnt").BackColor);
+                Assert.Equal("20,700", desk["t_totamt"]);
             }
         }
     }
