@@ -48,7 +48,7 @@ namespace CustomerDesktop.Tests
                 Assert.Equal(new[] { "t_dong_KeyPress" }, Handlers((Component)Field(form, "t_dong"), "KeyPress"));
                 Assert.Equal(new[] { "dataGridView1_CellClick" }, Handlers((Component)Field(form, "dataGridView1"), "CellClick"));
                 Assert.Equal(new[] { "s_month5_SelectedIndexChanged" }, Handlers((Component)Field(form, "s_month5"), "SelectedIndexChanged"));
-                Assert.Empty(Handlers((Component)Field(form, "cmdNew"), "Click"));
+                Assert.Equal(new[] { "cmdNew_Click" }, Handlers((Component)Field(form, "cmdNew"), "Click"));
 
                 Assert.Equal(45, ((DataGridView)Field(form, "dataGridView1")).Columns.Count);
                 Assert.Equal("F_SIGN1", ((DataGridView)Field(form, "dataGridView1")).Columns[3].Name);

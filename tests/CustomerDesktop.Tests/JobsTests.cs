@@ -84,7 +84,27 @@ namespace CustomerDesktop.Tests
                 Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER order by f_seq desc"));
 
                 desk.Click("cmdInq");
-                Assert.Equal("명동1가", desk.Get<DataGridView>("dataGridView1").Rows[0].Cells["F_CUST_ADDRDONGNM1"].Value);
+                var list = desk.Get<DataGridView>("dataGridView1");
+                Assert.Equal("명동1가", list.Rows[0].Cells["F_CUST_ADDRDONGNM1"].Value);
+
+                // Loaded back from the list, edited, then cancelled while still waiting.
+                string seq = list.Rows[0].Cells["F_SEQ"].Value.ToString();
+                typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(list, new object[] { new DataGridViewCellEventArgs(0, 0) });
+                Assert.Equal(seq, desk["T_DAY_SEQ"]);
+                Assert.Equal("수정", desk["cmdOrder"]);
+                desk["t_bigo"] = "경비실 맡김";
+                desk.Click("cmdOrder");
+                Assert.Equal("경비실 맡김", Scalar("select F_ORDER_BIGO from N_ORDER where f_seq = " + seq));
+
+                Scalar("update N_ORDER set f_status = '02' where f_seq = " + seq);
+                typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(list, new object[] { new DataGridViewCellEventArgs(0, 0) });
+                desk.Click("cmdCancel");
+                Assert.Contains(desk.Messages, m => m.Contains("이미 배차되었습니다"));
+                Scalar("update N_ORDER set f_status = '01' where f_seq = " + seq);
+                desk.Click("cmdCancel");
+                Assert.Equal("18", Scalar("select f_status from N_ORDER where f_seq = " + seq));
             }
         }
     

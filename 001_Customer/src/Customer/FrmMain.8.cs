@@ -95,5 +95,61 @@ namespace CUSTOMER
 
             ExcelExport(table, saveFileDialog1.FileName, openAfter);
         }
+
+        /// <summary>
+        /// An order picked in the list comes back into the entry form to be edited or cancelled.
+        /// </summary>
+        private void dataGridView1_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0)
+                return;
+            string seq = dataGridView1.Rows[e.RowIndex].Cells["F_SEQ"].Value.ToString();
+
+            DBCONN db = new DBCONN();
+            db.Open();
+            DataTable orders = db.GetDataSet(" select * from N_ORDER with(nolock) where f_seq = '" + SqlText(seq) + "' ").Tables[0];
+            db.Close();
+            if (orders.Rows.Count == 0)
+                return;
+            DataRow order = orders.Rows[0];
+            string Value(string column) => order[column].ToString();
+
+            tabControl1.SelectedIndex = 0;
+            t_dong.Text = Value("F_CUST_ADDRDONGNM1"); t_dongcd.Text = Value("F_CUST_ADDRDONG1");
+            t_postno.Text = Value("F_CUST_POSTNO1"); t_addr.Text = Value("F_CUST_ADDR1");
+            T_COMPNM.Text = Value("F_CUST_COMPNM1"); T_CUST_PRS.Text = Value("F_CUST_PRS1");
+            T_CUST_HPNO.Text = Value("F_CUST_HPNO1"); T_CUST_TELNO.Text = Value("F_CUST_TELNO1"); T_DEPTNM.Text = Value("F_CUST_DEPT1");
+            t_dong1.Text = Value("F_CUST_ADDRDONGNM2"); t_dongcd1.Text = Value("F_CUST_ADDRDONG2");
+            t_postno1.Text = Value("F_CUST_POSTNO2"); t_addr1.Text = Value("F_CUST_ADDR2");
+            T_COMPNM1.Text = Value("F_CUST_COMPNM2"); T_CUST_PRS1.Text = Value("F_CUST_PRS2");
+            T_CUST_HPNO1.Text = Value("F_CUST_HPNO2"); T_CUST_TELNO1.Text = Value("F_CUST_TELNO2"); T_DEPTNM1.Text = Value("F_CUST_DEPT2");
+            T_CUST_ADDRDONGNM_O1.Text = Value("F_CUST_ADDRDONGNM_O1"); T_CUST_ADDRDONGNM_O2.Text = Value("F_CUST_ADDRDONGNM_O2");
+            t_lat.Text = Value("F_LAT"); t_lng.Text = Value("F_LNG");
+            t_lat1.Text = Value("g_lat"); t_lng1.Text = Value("g_lng");
+            t_distance.Text = Value("F_DISTANCE");
+            t_bigo.Text = Value("F_ORDER_BIGO");
+            // The order keeps the trip type in F_ETC1, the vehicle in F_ETC2, the item in F_ETC3
+            // and the payment in F_ETC4, as cmdOrder writes them from the combos.
+            F_ETC2.SelectedValue = Value("F_ETC1"); F_ETC1.SelectedValue = Value("F_ETC2");
+            F_ETC4.SelectedValue = Value("F_ETC3"); F_ETC3.SelectedValue = Value("F_ETC4");
+            T_FARE.Text = string.Format("{0:#,##0}", Convert.ToInt32(order["F_ORDER_TOTFEE"]));
+            T_MILE.Text = string.Format("{0:#,##0}", Convert.ToInt32(order["F_CUST_MILEAGE"]));
+
+            T_DAY_SEQ.Text = seq;
+            cmdOrder.Text = "수정";
+            cmdNew.Visible = true;
+            cmdCancel.Visible = true;
+        }
+
+        /// <summary>
+        /// Leaves the loaded order: the form takes a new one again.
+        /// </summary>
+        private void cmdNew_Click(object sender, EventArgs e)
+        {
+            T_DAY_SEQ.Text = "";
+            cmdOrder.Text = "접수";
+            cmdNew.Visible = false;
+            cmdCancel.Visible = false;
+        }
     }
 }
