@@ -158,5 +158,43 @@ namespace CustomerDesktop.Tests
                 Assert.Equal("20,700", desk["t_totamt"]);
             }
         }
+    
+        const string Dot = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==";
+
+        /// <summary>
+        /// A delivered order of the customer's for today, with the receiver's signature.
+        /// </summary>
+        static void Delivered(int customer, int fee, int mileage)
+        {
+            Scalar("insert into N_ORDER (F_BRAN_CD, F_ORDER_DTE, F_ORDER_TIME, F_STATUS, F_CUSTOMER_SEQ, F_CUST_ADDRDONGNM1, F_CUST_ADDRDONGNM2, F_ORDER_TOTFEE, F_CUST_MILEAGE, F_ETC4, F_SIGN) " +
+                   "values ('00001', convert(varchar,getdate(),112), '0930', '16', " + customer + ", N'명동1가', N'역삼동', " + fee + ", " + mileage + ", '1', '" + Dot + "')");
+        }
+
+        [Fact]
+        public void MileageListSignatureAndDepartmentSettlement()
+        {
+            Delivered(1, 15000, 150);
+            Delivered(2, 8000, 80);
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                desk.Click("button12");
+                Assert.Equal("23,000", desk["txttotamt2"]);
+                Assert.Contains(desk.Get<DataGridView>("dataGridView4").Rows.Cast<DataGridViewRow>(), row => (string)row.Cells["F_ADDRDONGNM2"].Value == "역삼동");
+
+                System.Drawing.Image signature = null;
+                desk.OnDialog = dialog => { if (dialog is FrmSign sign) { signature = sign.Signature; sign.Close(); } };
+                desk.Click("cmdInq");
+                var list = desk.Get<DataGridView>("dataGridView1");
+                list.CurrentCell = list.Rows[0].Cells[3];
+                typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(list, new object[] { new DataGridViewCellEventArgs(3, 0) });
+                Assert.Equal(1, signature.Width);
+
+                desk.Click("button16");
+                var own = desk.Get<DataGridView>("dataGridView8");
+                Assert.Equal("홍길동", own.Rows[0].Cells["f_cust_prsnm1"].Value);
+            }
+        }
     }
 }

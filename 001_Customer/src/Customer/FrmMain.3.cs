@@ -397,9 +397,8 @@ namespace CUSTOMER
             W_QUERY+="    ,CONVERT(varchar,getdate(),112)  ";
             W_QUERY+="    ,substring(replace(convert(varchar,getdate(),114),':',''),1,4)  ";
             W_QUERY+="    ,'"+ SqlText(f_seq) +"' ";
-            // The status column is set by the reservation flag or by v_INTERNETSTOP_TIME1. If that
-            // value is not "1", "2" or "3", no value is added for the column, and the VALUES list
-            // no longer lines up with the columns.
+            // The status column is set by the reservation flag or by v_INTERNETSTOP_TIME1; any
+            // other value takes an order as received ("00").
             if (T_ORDER_RSVCHK.Checked == true)
             {
               W_QUERY+="    ,'17'  ";
@@ -417,6 +416,10 @@ namespace CUSTOMER
               if (v_INTERNETSTOP_TIME1 == "3")
               {
                 W_QUERY+="    ,'02'  ";
+              }
+              if (v_INTERNETSTOP_TIME1 != "1" && v_INTERNETSTOP_TIME1 != "2" && v_INTERNETSTOP_TIME1 != "3")
+              {
+                W_QUERY+="    ,'00'  ";
               }
             }
             W_QUERY+="    ,'"+ SqlText(v_SEQ) +"' ";

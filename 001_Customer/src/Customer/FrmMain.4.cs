@@ -325,7 +325,7 @@ namespace CUSTOMER
         //발송지 주소검색
         private void button1_Click(object sender, EventArgs e)
         {
-            webBrowser1.Navigate("http://quick-delivery.example/admin/cust/daummap.asp", "", Encoding.UTF8.GetBytes("address=" + F_CUST_ADDR2), "Content-Type: application/x-www-form-urlencoded");
+            webBrowser1.Navigate(System.Configuration.ConfigurationManager.AppSettings["MapSite"] + "daummap.asp", "", Encoding.UTF8.GetBytes("address=" + Uri.EscapeDataString(t_addr.Text)), "Content-Type: application/x-www-form-urlencoded");
         }
 
         public void Setaddr(object msg, object msg1, object msg2, object msg3, object msg4)
@@ -437,7 +437,7 @@ namespace CUSTOMER
         //도착지 주소검색
         private void button2_Click(object sender, EventArgs e)
         {
-            webBrowser1.Navigate("http://quick-delivery.example/admin/cust/daummap1.asp", "", Encoding.UTF8.GetBytes("address=" + F_CUST_ADDR2), "Content-Type: application/x-www-form-urlencoded");
+            webBrowser1.Navigate(System.Configuration.ConfigurationManager.AppSettings["MapSite"] + "daummap1.asp", "", Encoding.UTF8.GetBytes("address=" + Uri.EscapeDataString(t_addr1.Text)), "Content-Type: application/x-www-form-urlencoded");
         }
 
         private void farecac1()
@@ -706,7 +706,7 @@ namespace CUSTOMER
         //경유지 주소검색
         private void button3_Click(object sender, EventArgs e)
         {
-            webBrowser1.Navigate("http://quick-delivery.example/admin/cust/daummap11.asp", "", Encoding.UTF8.GetBytes("address=" + F_CUST_ADDR2), "Content-Type: application/x-www-form-urlencoded");
+            webBrowser1.Navigate(System.Configuration.ConfigurationManager.AppSettings["MapSite"] + "daummap11.asp", "", Encoding.UTF8.GetBytes("address=" + Uri.EscapeDataString(f_addr2.Text)), "Content-Type: application/x-www-form-urlencoded");
         }
 
         private void dataGridView2_Click(object sender, EventArgs e)
