@@ -228,7 +228,7 @@ static class TSql
             code = Regex.Replace(code, @"(\bscope_identity\s*\(\s*\)|@@identity)", "last_insert_rowid()", RegexOptions.IgnoreCase);
             code = Regex.Replace(code, @"\b(int|bigint)\s+identity\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+not\s+null)?(\s+primary\s+key)?", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
             code = Regex.Replace(code, @"\(\s*max\s*\)", "", RegexOptions.IgnoreCase);
-            code = Regex.Replace(code, @"^(\s*)DELETE\s+(?!FROM\b)", "$1DELETE FROM ", RegexOptions.IgnoreCase);
+            code = Regex.Replace(code, @"^(\s*)DELETE(?!\s+FROM\b)\s+", "$1DELETE FROM ", RegexOptions.IgnoreCase);
             return code;
         });
         sql = Converts(sql);

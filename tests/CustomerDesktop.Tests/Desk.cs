@@ -90,8 +90,12 @@ namespace CustomerDesktop.Tests
                     var buttons = Controls(open).OfType<Button>().OrderBy(b => b.Left).ToList();
                     buttons.First().PerformClick();
                 }
-                else
-                    OnDialog?.Invoke(open);
+                else if (OnDialog != null)
+                {
+                    // Answered after this tick, so message boxes the dialog raises get answered too.
+                    var answer = OnDialog;
+                    open.BeginInvoke(new Action(() => answer(open)));
+                }
             }
         }
 
@@ -105,7 +109,9 @@ namespace CustomerDesktop.Tests
             set => Get<Control>(name).Text = value;
         }
 
-        static void Raise(Control control, string method, object args) =>
+        public static T Of<T>(Form form, string name) => (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+
+        public static void Raise(Control control, string method, object args) =>
             typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null).Invoke(control, new[] { args });
 
         public void Click(string name) => Raise(Get<Control>(name), "OnClick", EventArgs.Empty);

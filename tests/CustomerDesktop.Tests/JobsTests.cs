@@ -196,5 +196,34 @@ namespace CustomerDesktop.Tests
                 Assert.Equal("홍길동", own.Rows[0].Cells["f_cust_prsnm1"].Value);
             }
         }
+    
+        [Fact]
+        public void AddressBookSavesAndPicksIntoTheOrder()
+        {
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                int rowsSeen = 0;
+                desk.OnDialog = dialog =>
+                {
+                    if (!(dialog is FrmCust book)) return;
+                    Desk.Of<TextBox>(book, "t_comp").Text = "한빛상사";
+                    Desk.Of<TextBox>(book, "t_name").Text = "최수신";
+                    Desk.Of<TextBox>(book, "t_hpno").Text = "010-7777-8888";
+                    Desk.Of<TextBox>(book, "T_ADDRDONGNM").Text = "역삼동";
+                    Desk.Of<TextBox>(book, "T_ADDR").Text = "서울 강남구 역삼동 9";
+                    Desk.Raise(Desk.Of<Button>(book, "button1"), "OnClick", System.EventArgs.Empty);
+                    var list = Desk.Of<DataGridView>(book, "dataGridView1");
+                    rowsSeen = list.Rows.Count;
+                    var saved = list.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["F_CUST_COMPNM"].Value == "한빛상사");
+                    list.CurrentCell = saved.Cells["F_CUST_COMPNM"];
+                    Desk.Raise(list, "OnDoubleClick", System.EventArgs.Empty);
+                };
+                desk.Click("button10");
+                Assert.True(rowsSeen >= 2);
+                Assert.Equal("서울 강남구 역삼동 9 ", desk["t_addr1"]);
+                Assert.Equal("한빛상사", Scalar("select F_CUST_COMPNM from N_CUSTOMER_CUST where F_CUST_PRS = N'최수신'"));
+            }
+        }
     }
 }
