@@ -25,6 +25,8 @@ namespace CustomerDesktop.Tests
 
         public Quickn()
         {
+            // Connections pooled for an earlier server are gone with it.
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
             string data = Path.Combine(Path.GetTempPath(), "quickn-" + Guid.NewGuid().ToString("N"));
             _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll\" --port 14331 --data \"{data}\" --schema QUICKN=\"{root}/001_Customer/db/quickn.sql\"") { UseShellExecute = false, RedirectStandardOutput = true });
@@ -35,7 +37,11 @@ namespace CustomerDesktop.Tests
             }
         }
 
-        public void Dispose() => _server.Kill();
+        public void Dispose()
+        {
+            _server.Kill();
+            _server.WaitForExit();
+        }
     }
 
     /// <summary>
@@ -88,7 +94,9 @@ namespace CustomerDesktop.Tests
                     Messages.Add(string.Join(" ", open.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                         .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(open) as string).Where(t => !string.IsNullOrEmpty(t))));
                     var buttons = Controls(open).OfType<Button>().OrderBy(b => b.Left).ToList();
-                    buttons.First().PerformClick();
+                    string Label(Button b) => b.Text.Replace("&", "");
+                    (buttons.FirstOrDefault(b => Label(b) == "OK" || Label(b) == "Yes")
+                        ?? buttons.FirstOrDefault(b => Label(b) == "Cancel") ?? buttons.First()).PerformClick();
                 }
                 else if (OnDialog != null)
                 {
@@ -99,7 +107,7 @@ namespace CustomerDesktop.Tests
             }
         }
 
-        static IEnumerable<Control> Controls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+        public static IEnumerable<Control> Controls(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
 
         public T Get<T>(string name) => (T)typeof(FrmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
 

@@ -8,8 +8,13 @@ using Xunit;
 
 namespace CustomerDesktop.Tests
 {
-    public class JobsTests : IClassFixture<Quickn>
+    public class JobsTests : System.IDisposable
     {
+        // Each job starts on a new QUICKN, as a first run does.
+        readonly Quickn _database = new Quickn();
+
+        public void Dispose() => _database.Dispose();
+
         [Fact]
         public void StartChecksTheVersionFillsCombosAndLogsInWithTheSavedAccount()
         {
@@ -80,7 +85,7 @@ namespace CustomerDesktop.Tests
 
                 desk.Get<ComboBox>("F_ETC3").SelectedIndex = 0;
                 desk.Click("cmdOrder");
-                Assert.Equal(1, desk.Get<TabControl>("tabControl1").SelectedIndex);
+                Assert.True(desk.Get<TabControl>("tabControl1").SelectedIndex == 1, string.Join(" | ", desk.Messages));
                 Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER order by f_seq desc"));
 
                 desk.Click("cmdInq");
