@@ -100,6 +100,10 @@ namespace CustomerDesktop.Tests
                 }
                 else if (OnDialog != null)
                 {
+                    // A dialog the test does not answer is closed, rather than left waiting.
+                    var stuck = new System.Windows.Forms.Timer { Interval = 10000 };
+                    stuck.Tick += (s, e) => { stuck.Stop(); if (open.Visible) open.Close(); };
+                    stuck.Start();
                     // Answered after this tick, so message boxes the dialog raises get answered too.
                     var answer = OnDialog;
                     open.BeginInvoke(new Action(() => answer(open)));
