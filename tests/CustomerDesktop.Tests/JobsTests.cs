@@ -83,7 +83,20 @@ namespace CustomerDesktop.Tests
                 Assert.Contains(desk.Messages, m => m.Contains("개발중입니다"));
                 Assert.Equal(orders, System.Convert.ToInt32(Scalar("select count(*) from N_ORDER")));
 
+                // Prepaid cash (6) needs a balance that covers the fare: 50,000 covers 15,000.
+                Scalar("update N_CUSTOMER set f_cust_amt = 1000 where f_seq = 1");
+                desk.Get<ComboBox>("F_ETC3").SelectedIndex = 3;
+                desk.Click("cmdOrder");
+                Assert.Contains(desk.Messages, m => m.Contains("캐쉬 금액이 부족합니다"));
+                Scalar("update N_CUSTOMER set f_cust_amt = 50000 where f_seq = 1");
+
+                Scalar("insert into N_DAYOFF values (convert(varchar,getdate(),112))");
                 desk.Get<ComboBox>("F_ETC3").SelectedIndex = 0;
+                desk.Click("cmdOrder");
+                Assert.Contains(desk.Messages, m => m.Contains("휴무입니다"));
+                Assert.Equal(orders, System.Convert.ToInt32(Scalar("select count(*) from N_ORDER")));
+                Scalar("delete N_DAYOFF");
+
                 desk.Click("cmdOrder");
                 Assert.True(desk.Get<TabControl>("tabControl1").SelectedIndex == 1, string.Join(" | ", desk.Messages));
                 Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER order by f_seq desc"));
