@@ -84,6 +84,8 @@ namespace CustomerDesktop.Tests
 
         void Answer()
         {
+            // A dialog shown again (a file dialog keeps its form) is a new question.
+            _answered.RemoveWhere(f => !f.Visible);
             foreach (Form open in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (open == Form || !open.Visible || _answered.Contains(open))

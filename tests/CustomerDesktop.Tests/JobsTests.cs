@@ -243,5 +243,39 @@ namespace CustomerDesktop.Tests
                 Assert.Equal("한빛상사", Scalar("select F_CUST_COMPNM from N_CUSTOMER_CUST where F_CUST_PRS = N'최수신'"));
             }
         }
+    
+        /// <summary>
+        /// What the user does in the save dialog: types the file's name and saves.
+        /// </summary>
+        static void SaveAs(Form dialog, string file)
+        {
+            if (dialog.GetType().Name != "DialogForm") return;
+            Desk.Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+            Desk.Controls(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+        }
+
+        static System.Collections.Generic.List<string> Cells(string file) =>
+            System.Xml.Linq.XDocument.Load(file).Descendants().Where(e => e.Name.LocalName == "Data").Select(e => e.Value).ToList();
+
+        [Fact]
+        public void OrderAndMileageListsAreExportedToFilesASpreadsheetOpens()
+        {
+            Delivered(1, 12000, 120);
+            string orders = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".xls");
+            string mileage = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid().ToString("N") + ".xls");
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                desk.OnDialog = dialog => SaveAs(dialog, orders);
+                desk.Click("cmdExl");
+                desk.Click("button12");
+                desk.OnDialog = dialog => SaveAs(dialog, mileage);
+                desk.Click("button11");
+            }
+            Assert.Contains("출발지", Cells(orders));
+            Assert.Contains("12,000", Cells(orders));
+            Assert.Contains("역삼동", Cells(mileage));
+            Assert.Contains("120", Cells(mileage));
+        }
     }
 }
