@@ -158,6 +158,33 @@ namespace CustomerDesktop.Tests
         }
 
         [Fact]
+        public void MemberEditsTheirDetailsAndKeepsTheirCoordinates()
+        {
+            Desk.SavedLogin("demo@example.com", "1234");
+            using (var desk = new Desk())
+            {
+                Assert.Equal("예시물류", desk["txtcompnm"]);
+                desk["txtcompnm"] = "예시물류 본사";
+                desk["txtpwd"] = "1234";
+                desk["f_addr2_d"] = "2층";
+                desk.Click("cmdMemSave");
+                Assert.Equal("예시물류 본사", Scalar("select F_CUST_COMPNM from N_CUSTOMER where f_seq = 1"));
+
+                desk.OnDialog = dialog =>
+                {
+                    if (!(dialog is FrmMap map)) return;
+                    Desk.Controls(map).OfType<TextBox>().First().Text = "37.5700";
+                    map.Save();
+                };
+                desk.Click("button4");
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(500);
+                Application.DoEvents();
+                Assert.Equal(37.57, System.Convert.ToDouble(Scalar("select F_LAT from N_CUSTOMER where f_seq = 1")), 4);
+            }
+        }
+
+        [Fact]
         public void NoticesAndThePurchaseCalculator()
         {
             Desk.SavedLogin("demo@example.com", "1234");
@@ -241,6 +268,18 @@ namespace CustomerDesktop.Tests
                 Assert.True(rowsSeen >= 2);
                 Assert.Equal("서울 강남구 역삼동 9 ", desk["t_addr1"]);
                 Assert.Equal("한빛상사", Scalar("select F_CUST_COMPNM from N_CUSTOMER_CUST where F_CUST_PRS = N'최수신'"));
+
+                // The shared list of the department store's customers, picked as the sender.
+                desk.OnDialog = dialog =>
+                {
+                    if (!(dialog is FrmCust book)) return;
+                    Desk.Raise(Desk.Of<Button>(book, "button5"), "OnClick", System.EventArgs.Empty);
+                    var list = Desk.Of<DataGridView>(book, "dataGridView1");
+                    list.CurrentCell = list.Rows[0].Cells["F_CUST_COMPNM"];
+                    Desk.Raise(list, "OnDoubleClick", System.EventArgs.Empty);
+                };
+                desk.Click("button9");
+                Assert.Equal("예시백화점", desk["T_COMPNM"]);
             }
         }
     
