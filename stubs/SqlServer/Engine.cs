@@ -53,7 +53,7 @@ sealed class Engine
         return connection;
     }
 
-    static void Run(SqliteConnection connection, string sql)
+    public static void Run(SqliteConnection connection, string sql)
     {
         using var command = connection.CreateCommand();
         command.CommandText = sql;

@@ -195,7 +195,7 @@ sealed class Session
         }
     }
 
-    void Run(Action<TdsWriter> write, Func<List<Result>> execute, bool procedure)
+    void Run(Func<List<Result>> execute, bool procedure)
     {
         Reply(w =>
         {
@@ -236,7 +236,7 @@ sealed class Session
             Reply(w => { EnvChange(w, 1, _catalog, old); Done(w, 0xFD, 0, 0); });
             return;
         }
-        Run(null, () => _engine.Execute(_db, sql, new Dictionary<string, object>()), false);
+        Run(() => _engine.Execute(_db, sql, new Dictionary<string, object>()), false);
     }
 
     void Rpc(byte[] body)
@@ -263,10 +263,10 @@ sealed class Session
         {
             string sql = TdsTypes.Text(parameters[0].Value);
             var bound = parameters.Skip(2).ToDictionary(p => p.Name, p => p.Value, StringComparer.OrdinalIgnoreCase);
-            Run(null, () => _engine.Execute(_db, sql, bound), true);
+            Run(() => _engine.Execute(_db, sql, bound), true);
         }
         else
-            Run(null, () => _engine.ExecuteProcedure(_db, procedure.Replace("[", "").Replace("]", "").Split('.').Last(), parameters.Select(p => (p.Name == "" ? null : p.Name, p.Value)).ToList()), true);
+            Run(() => _engine.ExecuteProcedure(_db, procedure.Replace("[", "").Replace("]", "").Split('.').Last(), parameters.Select(p => (p.Name == "" ? null : p.Name, p.Value)).ToList()), true);
     }
 
     void Transaction(byte[] body)
@@ -280,14 +280,14 @@ sealed class Session
             switch (request)
             {
                 case 5:
-                    Engine_Run("BEGIN");
+                    Engine.Run(_db, "BEGIN");
                     _transaction++;
                     BitConverter.GetBytes(_transaction).CopyTo(descriptor, 0);
                     w.Byte(0xE3); w.UShort(1 + 1 + 8 + 1); w.Byte(8); w.Byte(8); w.Bytes(descriptor); w.Byte(0);
                     break;
                 case 7:
                 case 8:
-                    Engine_Run(request == 7 ? "COMMIT" : "ROLLBACK");
+                    Engine.Run(_db, request == 7 ? "COMMIT" : "ROLLBACK");
                     BitConverter.GetBytes(_transaction).CopyTo(descriptor, 0);
                     w.Byte(0xE3); w.UShort(1 + 1 + 1 + 8); w.Byte((byte)(request == 7 ? 9 : 10)); w.Byte(0); w.Byte(8); w.Bytes(descriptor);
                     break;
@@ -296,10 +296,4 @@ sealed class Session
         });
     }
 
-    void Engine_Run(string sql)
-    {
-        using var command = _db.CreateCommand();
-        command.CommandText = sql;
-        command.ExecuteNonQuery();
-    }
 }

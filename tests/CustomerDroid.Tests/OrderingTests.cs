@@ -65,7 +65,6 @@ namespace CustomerDroid.Tests
             Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
         }
     
-        string ServerState() => new HttpClient().GetStringAsync(_server.Url + "stub/state").Result;
 
         [Fact]
         public void SeveralCarsFoundOneIsAcceptedThenTheTripIsCanceled()
@@ -84,7 +83,7 @@ namespace CustomerDroid.Tests
 
             WaitFor(() => TopModal, page => page is ThankYouPage);
             Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
-            Assert.Contains("\"State\":\"canceled\"", ServerState());
+            Assert.Contains("\"State\":\"canceled\"", _server.State());
         }
 
         [Fact]
@@ -122,7 +121,7 @@ namespace CustomerDroid.Tests
             CallTaxiFrom(map);
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.NoOrder, seconds: 30);
-            Assert.DoesNotContain("\"State\":\"proposed\"", ServerState());
+            Assert.DoesNotContain("\"State\":\"proposed\"", _server.State());
         }
 
         [Fact]

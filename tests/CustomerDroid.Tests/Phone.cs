@@ -161,6 +161,11 @@ namespace CustomerDroid.Tests
             throw new TimeoutException("dispatch stand-in did not start");
         }
 
+        /// <summary>
+        /// What the stand-in holds now: orders, chats, ratings, feedback, cards and payments.
+        /// </summary>
+        public string State() => new System.Net.Http.HttpClient().GetStringAsync(Url + "stub/state").Result;
+
         public void Dispose()
         {
             _process.Kill(true);

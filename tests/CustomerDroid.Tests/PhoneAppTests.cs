@@ -20,7 +20,6 @@ namespace CustomerDroid.Tests
 
         public void Dispose() => _server.Dispose();
 
-        string ServerState() => new HttpClient().GetStringAsync(_server.Url + "stub/state").Result;
 
         [Fact]
         public void ChatWithTheDriverShowsBothSides()
@@ -33,7 +32,7 @@ namespace CustomerDroid.Tests
             Assert.False(OnMain(() => chat.FindByName<ImageButton>("sendMessageBtn").IsEnabled));
             OnMain(() => chat.FindByName<Entry>("entryMessage").Text = "Vin imediat");
             Tap(chat, "SendMessageBtn_Clicked");
-            WaitFor(() => ServerState(), state => state.Contains("Vin imediat"));
+            WaitFor(() => _server.State(), state => state.Contains("Vin imediat"));
 
             new HttpClient().PostAsync(_server.Url + "driver/" + order + "/message", new StringContent("Va astept")).Wait();
             WaitFor(() => chat.ConversationList.Select(line => line.Type + ":" + line.Message).ToList(),
@@ -89,7 +88,7 @@ namespace CustomerDroid.Tests
             OnMain(() => rate.FindByName<Editor>("entryFeedbackMessage").Text = "Sofer amabil");
             Tap(rate, "RateTrip_Clicked");
 
-            WaitFor(() => ServerState(), state => state.Contains("Sofer amabil") && state.Contains("\"Rating\":3"));
+            WaitFor(() => _server.State(), state => state.Contains("Sofer amabil") && state.Contains("\"Rating\":3"));
             var rated = OnMain(() => DependencyService.Get<IHistoryManager>().AllTripsEntries()[0]);
             Assert.True(rated.RatingProvided);
             Assert.True(rated.PickupAddressIsInFavorites);
@@ -114,7 +113,7 @@ namespace CustomerDroid.Tests
             var feedback = WaitFor(() => Detail.CurrentPage as FeedbackPage, page => page != null);
             OnMain(() => feedback.FindByName<Editor>("entryFeedbackMessage").Text = "Aplicatie buna");
             Tap(feedback, "SendFeedback_Clicked");
-            WaitFor(() => ServerState(), state => state.Contains("Aplicatie buna"));
+            WaitFor(() => _server.State(), state => state.Contains("Aplicatie buna"));
 
             OpenMenu("Numere dispecerat");
             var numbers = WaitFor(() => Detail.CurrentPage as DispatchNumbersPage, page => page != null);
