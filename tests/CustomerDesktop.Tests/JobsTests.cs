@@ -177,9 +177,11 @@ namespace CustomerDesktop.Tests
                     map.Save();
                 };
                 desk.Click("button4");
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(500);
-                Application.DoEvents();
+                // The map window is not modal: it is answered while the form's messages run.
+                for (var until = System.DateTime.Now.AddSeconds(10); System.DateTime.Now < until && Application.OpenForms.OfType<FrmMap>().Any() == false; System.Threading.Thread.Sleep(50))
+                    Application.DoEvents();
+                for (var until = System.DateTime.Now.AddSeconds(10); System.DateTime.Now < until && Application.OpenForms.OfType<FrmMap>().Any(); System.Threading.Thread.Sleep(50))
+                    Application.DoEvents();
                 Assert.Equal(37.57, System.Convert.ToDouble(Scalar("select F_LAT from N_CUSTOMER where f_seq = 1")), 4);
             }
         }
