@@ -91,6 +91,9 @@ namespace WebHost
         public override string GetHttpVerbName() => _context.Request.HttpMethod;
         public override string GetHttpVersion() => "HTTP/" + _context.Request.ProtocolVersion;
         public override string GetUriPath() => _context.Request.Url.AbsolutePath;
+        // Pages in the site's folders (Library/WebListPage.aspx) are files, not path info.
+        public override string GetFilePath() => _context.Request.Url.AbsolutePath;
+        public override string GetPathInfo() => "";
         public override string GetQueryString() => _context.Request.Url.Query.TrimStart('?');
         public override string GetRawUrl() => _context.Request.RawUrl;
         public override string GetRemoteAddress() => _context.Request.RemoteEndPoint.Address.ToString();

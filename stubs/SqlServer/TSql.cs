@@ -233,7 +233,35 @@ static class TSql
         });
         sql = Converts(sql);
         sql = Concatenation(sql);
-        sql = SelectList(sql);
+        return EachSelect(sql);
+    }
+
+    /// <summary>
+    /// SelectList on each SELECT of the statement: a subquery up to its closing parenthesis, a
+    /// part of a UNION up to the next part; the inner ones first.
+    /// </summary>
+    static string EachSelect(string sql)
+    {
+        var starts = new List<int>();
+        for (int i = 0; i < sql.Length; i++)
+        {
+            if (sql[i] == '\'') { i++; while (i < sql.Length && sql[i] != '\'') i++; continue; }
+            if ((i == 0 || !char.IsLetterOrDigit(sql[i - 1]) && sql[i - 1] != '_') && Regex.IsMatch(sql.Substring(i), @"^SELECT\b", RegexOptions.IgnoreCase))
+                starts.Add(i);
+        }
+        for (int k = starts.Count - 1; k >= 0; k--)
+        {
+            int start = starts[k], depth = 0, end = sql.Length;
+            for (int i = start; i < sql.Length && end == sql.Length; i++)
+            {
+                char c = sql[i];
+                if (c == '\'') { i++; while (i < sql.Length && sql[i] != '\'') i++; continue; }
+                if (c == '(') depth++;
+                else if (c == ')' && --depth < 0) end = i;
+                else if (depth == 0 && i > start && !char.IsLetterOrDigit(sql[i - 1]) && Regex.IsMatch(sql.Substring(i), @"^(UNION|EXCEPT|INTERSECT)\b", RegexOptions.IgnoreCase)) end = i;
+            }
+            sql = sql.Substring(0, start) + SelectList(sql.Substring(start, end - start)) + sql.Substring(end);
+        }
         return sql;
     }
 }

@@ -8,8 +8,6 @@ using Elderel.Library2.DAL;
 using Elderel.Library2.Exceptions;
 using Elderel.Library2.Web;
 using Elderel.Library2.Right;
-using Elderel.Library.Data;
-using Elderel.AlviZo.Logic;
 
 
 namespace Elderel.AlviZo.Data

@@ -248,7 +248,7 @@ namespace Elderel.AlviZo.Data
 		{
 			string safeId = id == null ? "" : id.Replace("'", "''");
 			TableInfo.FillData(this, DbConnection, " WHERE RPM_ID = '" + safeId + "'");
-			TableInfo.SetCommands(AdapterCommand.Select, DbConnection);
+			TableInfo.SetCommands(AdapterCommand.Update, DbConnection);
 			BrowseInfo.ChangeSql("SELECT * FROM EB_REPAIR_MINUS_SPARE WHERE RMS_RPM_ID = '" + safeId + "'",
 										"EB_REPAIR_MINUS_SPARE",
 										base.DbConnection,

@@ -14,7 +14,7 @@ namespace Elderel.Customer.Web
 	[WebPage("AddDeleteSparesMinus", Description="添加删除维修冲红单配件", Author="author1")]
 	public class AddDeleteSparesMinusPage : WebXmlHttpPage
 	{		
-		public AddDeleteSparesMinusPage(Page webPage):base(webPage){}
+		public AddDeleteSparesMinusPage(System.Web.UI.Page webPage):base(webPage){}
 
 		public const string CLASS_ALIAS_NAME = "AddDeleteSparesMinus";
 

@@ -14,7 +14,7 @@ namespace Elderel.Customer.Web
 	[WebPage("AddDeleteSparesSellMinus", Description="添加删除维修冲红单配件", Author="author2")]
 	public class AddDeleteSparesSellMinusPage : WebXmlHttpPage
 	{		
-		public AddDeleteSparesSellMinusPage(Page webPage):base(webPage){}
+		public AddDeleteSparesSellMinusPage(System.Web.UI.Page webPage):base(webPage){}
 
 		public const string CLASS_ALIAS_NAME = "AddDeleteSparesSellMinus";
 

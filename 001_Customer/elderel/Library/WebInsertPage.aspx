@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Elderel.Library2.Web.HostPage" %>
