@@ -339,7 +339,8 @@ namespace Elderel.Library2.Data
 		}
 
 		/// <summary>
-		/// The posted values into the rows of the tables that are saved, row by row.
+		/// The posted values into the rows of the tables that are saved, row by row: a posted row
+		/// is saved even when none of its values differ.
 		/// </summary>
 		void MergePosted()
 		{
@@ -353,8 +354,7 @@ namespace Elderel.Library2.Data
 						object value = posted.Rows[i][column];
 						if (value == DBNull.Value || !table.Columns.Contains(column.ColumnName)) continue;
 						DataColumn target = table.Columns[column.ColumnName];
-						object converted = ToColumn(value.ToString(), target.DataType);
-						if (!converted.Equals(table.Rows[i][target])) table.Rows[i][target] = converted;
+						table.Rows[i][target] = ToColumn(value.ToString(), target.DataType);
 					}
 			}
 		}
