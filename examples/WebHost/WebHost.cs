@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using System.Web.Hosting;
@@ -91,9 +92,11 @@ namespace WebHost
         public override string GetHttpVerbName() => _context.Request.HttpMethod;
         public override string GetHttpVersion() => "HTTP/" + _context.Request.ProtocolVersion;
         public override string GetUriPath() => _context.Request.Url.AbsolutePath;
-        // Pages in the site's folders (Library/WebListPage.aspx) are files, not path info.
-        public override string GetFilePath() => _context.Request.Url.AbsolutePath;
-        public override string GetPathInfo() => "";
+        // The file is the path up to its first name with an extension (Library/WebListPage.aspx);
+        // what follows is path info (WebService1.asmx/HelloWorld).
+        Match FileAndPathInfo => Regex.Match(_context.Request.Url.AbsolutePath, @"^(.*?/[^/]*\.\w+)(/.*)?$");
+        public override string GetFilePath() => FileAndPathInfo.Success ? FileAndPathInfo.Groups[1].Value : _context.Request.Url.AbsolutePath;
+        public override string GetPathInfo() => FileAndPathInfo.Success ? FileAndPathInfo.Groups[2].Value : "";
         public override string GetQueryString() => _context.Request.Url.Query.TrimStart('?');
         public override string GetRawUrl() => _context.Request.RawUrl;
         public override string GetRemoteAddress() => _context.Request.RemoteEndPoint.Address.ToString();
