@@ -202,10 +202,6 @@ namespace Elderel.Library2.Web
 				else
 					((XmlDataSet)Activator.CreateInstance(screen)).Run(Style, Response);
 			}
-			catch (TargetInvocationException ex) when (ex.InnerException is ErrorPageException)
-			{
-				WriteError((ErrorPageException)ex.InnerException);
-			}
 			catch (ErrorPageException ex)
 			{
 				WriteError(ex);
@@ -234,8 +230,7 @@ namespace Elderel.Library2.Web
 		{
 			base.OnLoad(e);
 			string userId = WebUtil.GetDefaultStr(Request.QueryString["UserID"]);
-			var users = new EmptyXmlDataSet();
-			object role = Db.Scalar(users.DbConnection, "SELECT USER_ORG_ID FROM UR_USERS WHERE USER_ID = @p0", userId);
+			object role = Db.Scalar(new System.Data.SqlClient.SqlConnection(AppGbl.ConnectionStr), "SELECT USER_ORG_ID FROM UR_USERS WHERE USER_ID = @p0", userId);
 			if (role == DBNull.Value)
 				throw new HttpException(403, "no such user");
 			Session["Info"] = new UserInfo { UserID = userId, RoleID = role.ToString() };

@@ -284,19 +284,21 @@ namespace Elderel.Library2.Data
 		/// </summary>
 		public void CopyRow(DataRow source, DataRow target, int startIndex, UpdateKind kind, PageStyle style)
 		{
-			for (int i = startIndex; i < source.Table.Columns.Count; i++)
-			{
-				string name = source.Table.Columns[i].ColumnName;
-				if (target.Table.Columns.Contains(name)) target[name] = source[i];
-			}
+			DataSetUtil.CopyRowByName(source, target, startIndex, source.Table.Columns.Count - 1);
 		}
 
 		#region The page's run
 		internal void FillDetail(object key)
 		{
-			FillUpdateTables(key, PageStyle.Detail);
-			AddDetailListTable(new StringCollection(), new StringCollection(), key);
+			FillRecord(key, PageStyle.Detail);
 			LoadCodeTables();
+		}
+
+		void FillRecord(object key, PageStyle style)
+		{
+			FillUpdateTables(key, style);
+			if (style == PageStyle.Detail)
+				AddDetailListTable(new StringCollection(), new StringCollection(), key);
 		}
 
 		void LoadCodeTables()
@@ -427,9 +429,7 @@ namespace Elderel.Library2.Data
 					response.Redirect(GetDefaultPage(style, true), false);
 					return;
 				default:
-					FillUpdateTables(key, style);
-					if (style == PageStyle.Detail)
-						AddDetailListTable(new StringCollection(), new StringCollection(), key);
+					FillRecord(key, style);
 					break;
 			}
 			LoadCodeTables();

@@ -56,7 +56,7 @@ namespace Elderel.Tests
         {
             Order("311", "01");
             Assert.Contains("<RPP_RP_ID>311</RPP_RP_ID>", _site.Get("WebInsertPage.aspx?Source=RepairServiceProcess&RP_ID=311"));
-            Assert.Equal("../Library/WebDetailPage.aspx?Source=RepairService&ID=311".Substring(2), _site.Redirect("WebInsertPage.aspx?Source=RepairServiceProcess",
+            Assert.Equal("/Library/WebDetailPage.aspx?Source=RepairService&ID=311", _site.Redirect("WebInsertPage.aspx?Source=RepairServiceProcess",
                 "<Post><EB_REPAIR_PROCESS><RPP_ID></RPP_ID><RPP_RP_ID>311</RPP_RP_ID><RPP_PROCESS_NOTE>已联系</RPP_PROCESS_NOTE></EB_REPAIR_PROCESS></Post>"));
             Assert.Contains("<RPP_PROCESS_NOTE>已联系</RPP_PROCESS_NOTE>", _site.Get("WebDetailPage.aspx?Source=RepairService&ID=311"));
         }
