@@ -187,18 +187,17 @@ sealed class Engine
             if (reader.FieldCount == 0)
                 return new Result { RowCount = reader.RecordsAffected };
             var rows = new List<object[]>();
-            string[] declared = null;
+            // Where a column has no declared type, SQLite names the storage class of the
+            // value on the first row (BLOB with no row); those say nothing, and the values decide.
+            string[] declared = Enumerable.Range(0, reader.FieldCount).Select(i => reader.GetDataTypeName(i)).Select(t => StorageClasses.Contains(t) && (reader.HasRows || t == "BLOB") ? "" : t).ToArray();
             while (reader.Read())
             {
-                // Where a column has no declared type, SQLite names the storage class of the
-                // value on the row; those say nothing, and the values decide.
-                declared ??= Enumerable.Range(0, reader.FieldCount).Select(i => reader.GetDataTypeName(i)).Select(t => StorageClasses.Contains(t) ? "" : t).ToArray();
                 var row = new object[reader.FieldCount];
                 reader.GetValues(row);
                 rows.Add(row);
             }
             var columns = Enumerable.Range(0, reader.FieldCount)
-                .Select(i => (reader.GetName(i), KindOf(declared?[i] ?? "", rows.Select(r => r[i]).ToList()))).ToList();
+                .Select(i => (reader.GetName(i), KindOf(declared[i], rows.Select(r => r[i]).ToList()))).ToList();
             return new Result { Columns = columns, Rows = rows, RowCount = rows.Count };
         }
         catch (SqliteException e)

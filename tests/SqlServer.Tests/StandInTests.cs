@@ -131,6 +131,10 @@ namespace SqlServer.Tests
                     Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), reader.GetDateTime(4));
                     Assert.True(reader.GetBoolean(5));
                 }
+
+                // An empty result types its columns as one with rows does.
+                var empty = Fill("select F_SEQ, F_REGDTE, f_cust_amt from N_CUSTOMER where 1=0").Tables[0];
+                Assert.Equal(new[] { typeof(int), typeof(DateTime), typeof(decimal) }, empty.Columns.Cast<DataColumn>().Select(c => c.DataType));
             }
         }
 
