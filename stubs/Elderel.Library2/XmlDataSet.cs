@@ -340,6 +340,9 @@ namespace Elderel.Library2.Data
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 
+		// The posted texts that do not convert to their column's type: table, field, row, text.
+		readonly List<string[]> fUnconverted = new List<string[]>();
+
 		/// <summary>
 		/// The posted values into the rows of the tables that are saved, row by row: a posted row
 		/// is saved even when none of its values differ.
@@ -356,7 +359,11 @@ namespace Elderel.Library2.Data
 						object value = posted.Rows[i][column];
 						if (value == DBNull.Value || !table.Columns.Contains(column.ColumnName)) continue;
 						DataColumn target = table.Columns[column.ColumnName];
-						table.Rows[i][target] = ToColumn(value.ToString(), target.DataType);
+						try { table.Rows[i][target] = ToColumn(value.ToString(), target.DataType); }
+						catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+						{
+							fUnconverted.Add(new[] { info.TableName, target.ColumnName, i.ToString(), value.ToString() });
+						}
 					}
 			}
 		}
@@ -370,7 +377,8 @@ namespace Elderel.Library2.Data
 				if (table == null) continue;
 				for (int i = 0; i < table.Rows.Count; i++)
 				{
-					string value = table.Columns.Contains(constraint.FieldName) ? table.Rows[i][constraint.FieldName].ToString() : "";
+					string[] cell = fUnconverted.Find(c => c[0] == constraint.TableName && string.Equals(c[1], constraint.FieldName, StringComparison.OrdinalIgnoreCase) && c[2] == i.ToString());
+					string value = cell != null ? cell[3] : table.Columns.Contains(constraint.FieldName) ? table.Rows[i][constraint.FieldName].ToString() : "";
 					if (!constraint.CheckError(value, i))
 					{
 						BaseErrorObject error = constraint.NewErrorObject(i);
@@ -378,6 +386,10 @@ namespace Elderel.Library2.Data
 					}
 				}
 			}
+			// A text that does not convert and that no constraint rejects is its field's error.
+			foreach (string[] cell in fUnconverted)
+				if (errors.Select(string.Format("TABLE_NAME = '{0}' AND FIELD_NAME = '{1}' AND POSITION = '{2}'", cell[0], cell[1], cell[2])).Length == 0)
+					errors.Rows.Add(cell[0], cell[1], cell[1], cell[2]);
 			return errors;
 		}
 

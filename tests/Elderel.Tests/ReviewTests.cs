@@ -103,6 +103,8 @@ namespace Elderel.Tests
             _site.Bill("252", "01", "01", Unsettled);
             _site.Bill("253", "01", "01", Unsettled, "0302");
             Assert.Contains("<RP_ID>251</RP_ID>", _site.Get("WebListPage.aspx?Source=RepairTrueConfirm"));
+            Assert.Contains("<ERROR_VALUE>扣款金额超出范围</ERROR_VALUE>", _site.Get("WebUpdatePage.aspx?Source=DeductTrueBill", Posted("251", "<RP_DETAIN_FEE>12,5元</RP_DETAIN_FEE>")));
+            Assert.Equal("", Field("251", "RP_DETAIN_MAN"));
             _site.Redirect("WebUpdatePage.aspx?Source=DeductTrueBill", Posted("251", "<RP_DETAIN_FEE>10</RP_DETAIN_FEE>"));
             Assert.Equal("1", Field("251", "RP_DETAIN_MAN"));
 
