@@ -291,6 +291,17 @@ public class Dispatch
         }
     }
 
+    /// <summary>
+    /// The ride once the customer is aboard. The app sends no destination place (only its kind),
+    /// so the trip ends when the car has driven off from the pickup, a tick later.
+    /// </summary>
+    public async Task Ride(Order order)
+    {
+        await Task.Delay(Tick);
+        if (order.State == "arrived")
+            End(order, "finished");
+    }
+
     public async Task DriverMessage(Order order, string message)
     {
         order.Chat.Add(new ChatLine { Type = "driver", Time = DateTime.Now, Message = message, Name = order.AssignedCar?.Driver.DriverName.Split(' ')[0] });

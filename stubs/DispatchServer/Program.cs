@@ -1,9 +1,10 @@
 // Stand-in for the taxi dispatch server that the phone app calls (REST under soc-*/v1 and the
 // order websocket). Usage: DispatchServer [--port 5080] [--data fleet.json] [--speed-kmh N] [--tick-ms N]
 // [--search-ms N]
-// As the driver: console lines "say ORDER TEXT" and "cancel ORDER", or POST /driver/{order}/message
-// and /driver/{order}/cancel. POST /stub/notification sets the notification served to the app;
-// GET /stub/state shows orders, chats, ratings, feedback, cards and payments.
+// As the driver: console lines "say ORDER TEXT", "cancel ORDER" and "finish ORDER", or POST
+// /driver/{order}/message, /driver/{order}/cancel and /driver/{order}/finish. POST
+// /stub/notification sets the notification served to the app; GET /stub/state shows orders,
+// chats, ratings, feedback, cards and payments.
 using System.Net.WebSockets;
 using System.Text.Json;
 using DispatchServer;
@@ -149,6 +150,9 @@ app.Map("/connect/{order}", async (HttpContext context, string order) =>
     catch (WebSocketException)
     {
     }
+    // The app lets go of the order's websocket when the customer boards the arrived car.
+    if (open.Socket == socket && open.State == "arrived")
+        _ = dispatch.Ride(open);
     return Results.Empty;
 });
 
@@ -161,6 +165,14 @@ async Task<bool> DriverCancel(string order)
     return true;
 }
 
+bool DriverFinish(string order)
+{
+    if (!dispatch.Orders.TryGetValue(order, out var open) || open.State != "arrived")
+        return false;
+    dispatch.End(open, "finished");
+    return true;
+}
+
 async Task<bool> DriverSay(string order, string message)
 {
     if (!dispatch.Orders.TryGetValue(order, out var open) || open.AssignedCar == null)
@@ -170,6 +182,7 @@ async Task<bool> DriverSay(string order, string message)
 }
 
 app.MapPost("/driver/{order}/cancel", async (string order) => await DriverCancel(order) ? Results.Ok() : Results.NotFound());
+app.MapPost("/driver/{order}/finish", (string order) => DriverFinish(order) ? Results.Ok() : Results.NotFound());
 app.MapPost("/driver/{order}/message", async (string order, HttpRequest r) =>
     await DriverSay(order, await new StreamReader(r.Body).ReadToEndAsync()) ? Results.Ok() : Results.NotFound());
 app.MapPost("/stub/notification", async (HttpRequest r) => { dispatch.Notification = await Body(r); return Results.Ok(); });
@@ -190,6 +203,8 @@ _ = Task.Run(async () =>
         var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length >= 2 && parts[0] == "cancel")
             Console.WriteLine(await DriverCancel(parts[1]) ? "canceled" : "no such open order");
+        else if (parts.Length >= 2 && parts[0] == "finish")
+            Console.WriteLine(DriverFinish(parts[1]) ? "finished" : "no such arrived order");
         else if (parts.Length == 3 && parts[0] == "say")
             Console.WriteLine(await DriverSay(parts[1], parts[2]) ? "sent" : "no such order");
     }

@@ -34,7 +34,8 @@ namespace CustomerDroid.Tests
         [Fact]
         public void OneCarFoundIsAcceptedDrivesUpAndIsBoarded()
         {
-            var map = StartAt(44.4787, 26.1127);
+            var phone = System.IO.Directory.CreateTempSubdirectory("app-").FullName;
+            var map = StartAt(44.4787, 26.1127, phone);
             WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
 
             CallTaxiFrom(map);
@@ -48,6 +49,13 @@ namespace CustomerDroid.Tests
 
             WaitFor(() => TopModal, page => page is ThankYouPage);
             Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => map.TripStatus));
+
+            // The driver drives off with the customer and ends the trip: a restart shows the map
+            // with the car free again.
+            WaitFor(() => _server.State(), state => state.Contains("\"State\":\"finished\""));
+            var again = StartAt(44.4787, 26.1127, phone);
+            WaitFor(() => again.AvailableCarsAsString, text => text.EndsWith("din 4 online"));
+            Assert.Equal(EnumTripStatus.NoOrder, OnMain(() => again.TripStatus));
         }
 
         [Fact]
