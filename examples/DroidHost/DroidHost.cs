@@ -88,18 +88,26 @@ namespace DroidHost
             int serverAt = Array.IndexOf(args, "--server");
             string server = serverAt >= 0 && serverAt + 1 < args.Length ? args[serverAt + 1] : "http://127.0.0.1:5080/";
 
-            Start(grant, server, latitude, longitude, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".droidhost"));
+            var activity = Start(grant, server, latitude, longitude, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".droidhost"));
 
-            string shown = null;
+            string shown = null, alert = null;
             using (var stop = new ManualResetEventSlim())
             {
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
                 while (!stop.Wait(500))
                 {
-                    string page = null;
-                    Looper.MainLooper.Send(() => page = Describe(Xamarin.Forms.Application.Current?.MainPage));
+                    string page = null, dialog = null;
+                    Looper.MainLooper.Send(() =>
+                    {
+                        var main = Xamarin.Forms.Application.Current?.MainPage;
+                        var modal = main?.Navigation.ModalStack.LastOrDefault();
+                        page = Describe(main) + (modal != null ? ", modal " + Describe(modal) : "");
+                        dialog = activity.ShownDialog?.ToString();
+                    });
                     if (page != shown)
                         Console.WriteLine("Main page: " + (shown = page));
+                    if (dialog != alert && (alert = dialog) != null)
+                        Console.WriteLine("Alert: " + dialog);
                 }
             }
         }

@@ -149,6 +149,13 @@ namespace Android.App
 
         public void RequestPermissions(string[] permissions, int requestCode) => PermissionsRequested?.Invoke(this, permissions, requestCode);
 
+        internal readonly List<AlertDialog> Dialogs = new List<AlertDialog>();
+
+        /// <summary>
+        /// The dialog on top of the activity's screen, or null.
+        /// </summary>
+        public AlertDialog ShownDialog => Dialogs.Count > 0 ? Dialogs[Dialogs.Count - 1] : null;
+
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnNewIntent(Intent intent) { }
@@ -160,6 +167,40 @@ namespace Android.App
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
         public void PerformStart() => OnStart();
         public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
+    }
+
+    /// <summary>
+    /// A dialog on an activity's screen, with its title, message and buttons, until the user
+    /// presses one of them: that closes it and tells whoever showed it which one.
+    /// </summary>
+    public class AlertDialog
+    {
+        readonly Activity _activity;
+        readonly Action<string> _pressed;
+
+        public AlertDialog(Activity activity, string title, string message, string[] buttons, Action<string> pressed)
+        {
+            _activity = activity;
+            Title = title;
+            Message = message;
+            Buttons = buttons;
+            _pressed = pressed;
+        }
+
+        public string Title { get; }
+        public string Message { get; }
+        public string[] Buttons { get; }
+
+        public void Show() => _activity.Dialogs.Add(this);
+
+        public void Press(string button)
+        {
+            if (Array.IndexOf(Buttons, button) < 0 || !_activity.Dialogs.Remove(this))
+                throw new InvalidOperationException("no button " + button + " on the shown dialog");
+            _pressed(button);
+        }
+
+        public override string ToString() => $"{Title}: {Message} [{string.Join("] [", Buttons)}]";
     }
 }
 

@@ -1,9 +1,11 @@
 // Stand-in for Xamarin.Forms.Platform.Android: Forms.Init puts a headless implementation of the
 // platform services in place (main thread = the main looper, timers, named sizes), and
-// FormsAppCompatActivity loads the app and shows its main page, with no native renderers.
+// FormsAppCompatActivity loads the app and shows its main page, with no native renderers; a page's
+// alert is the activity's shown dialog until a button of it is pressed.
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -167,8 +169,15 @@ namespace Xamarin.Forms.Platform.Android
                 var stack = application.MainPage.Navigation.ModalStack;
                 Appear(stack.Count > 0 ? stack[stack.Count - 1] : application.MainPage);
             };
+            // A page's alert is shown as the activity's dialog; the pressed button answers the page.
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(AlertSubscriber, Page.AlertSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(AlertSubscriber, Page.AlertSignalName, (page, alert) =>
+                new AlertDialog(this, alert.Title, alert.Message, new[] { alert.Accept, alert.Cancel }.Where(b => b != null).ToArray(),
+                                pressed => alert.SetResult(pressed == alert.Accept)).Show());
             ShowMainPage();
         }
+
+        static readonly object AlertSubscriber = new object();
 
         /// <summary>
         /// The page on screen gets its Appearing, the one it replaces its Disappearing.
@@ -188,6 +197,7 @@ namespace Xamarin.Forms.Platform.Android
         /// </summary>
         static void Appear(Page page)
         {
+            Render(page);
             page?.SendAppearing();
             if (page is MasterDetailPage masterDetail)
                 Appear(masterDetail.Detail);
@@ -200,6 +210,7 @@ namespace Xamarin.Forms.Platform.Android
                     var stack = navigation.Navigation.NavigationStack;
                     if (stack.Count > 1)
                         stack[stack.Count - 2].SendDisappearing();
+                    Render(e.Page);
                     e.Page.SendAppearing();
                 };
                 navigation.Popped += (s, e) => { e.Page.SendDisappearing(); navigation.CurrentPage?.SendAppearing(); };
@@ -210,6 +221,22 @@ namespace Xamarin.Forms.Platform.Android
                     navigation.CurrentPage?.SendAppearing();
                 };
             }
+        }
+
+        /// <summary>
+        /// A page on screen has its platform, as a renderer would give it: its queued alerts are
+        /// shown. A master-detail page's menu and a navigation page's stack are on screen too.
+        /// </summary>
+        static void Render(Page page)
+        {
+            if (page == null)
+                return;
+            page.IsPlatformEnabled = true;
+            if (page is MasterDetailPage masterDetail)
+                Render(masterDetail.Master);
+            if (page is NavigationPage navigation)
+                foreach (var pushed in navigation.Navigation.NavigationStack)
+                    Render(pushed);
         }
 
         static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, NavigationPage> _watched = new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, NavigationPage>();

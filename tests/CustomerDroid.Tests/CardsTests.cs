@@ -70,5 +70,35 @@ namespace CustomerDroid.Tests
             WaitFor(() => cards.Cards.Count, count => count == 0);
             Assert.DoesNotContain("\"Cards\":[\"", new HttpClient().GetStringAsync(_server.Url + "stub/state").Result);
         }
+
+        [Fact]
+        public void UnreachablePaymentServerIsAnAlertThatThePressedButtonCloses()
+        {
+            var map = StartWithDetails(_server.Url, 44.4271287, 26.1002554);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Smardan");
+            OpenMenu("Cardurile mele");
+            Tap(WaitFor(() => Detail.CurrentPage as CardsPage, page => page != null), "AddCard_Clicked");
+            var add = WaitFor(() => Detail.CurrentPage as AddCardPage, page => page != null);
+            OnMain(() =>
+            {
+                add.FindByName<Entry>("nameEntry").Text = "ANA POP";
+                add.FindByName<Entry>("numberEntry").Text = "4111111111111111";
+                add.FindByName<Picker>("expirationMonthPicker").SelectedItem = "12";
+                add.FindByName<Picker>("expirationYearPicker").SelectedItem = DateTime.Now.Year + 1;
+                add.FindByName<Entry>("cvvEntry").Text = "123";
+                add.FindByName<CheckBox>("checkBox").IsChecked = true;
+            });
+            _server.Stop();
+
+            // The alert waits for the user; once pressed, the add button works again.
+            for (int attempt = 0; attempt < 2; attempt++)
+            {
+                Tap(add, "AddCard_Clicked");
+                var alert = WaitFor(() => Activity.ShownDialog, dialog => dialog != null);
+                Assert.Equal("Eroare: Momentan nu se pot efectua plati cu cardul. [OK]", alert.ToString());
+                OnMain(() => alert.Press("OK"));
+                Assert.Null(OnMain(() => Activity.ShownDialog));
+            }
+        }
     }
 }

@@ -43,11 +43,16 @@ namespace CustomerDroid.Tests
         /// </summary>
         public static Customer.Pages.MapPage StartWithDetails(string server, double latitude, double longitude, string appFolder = null)
         {
-            DroidHost.DroidHost.Start(grantLocation: true, server, latitude, longitude, appFolder);
+            Activity = DroidHost.DroidHost.Start(grantLocation: true, server, latitude, longitude, appFolder);
             var map = ShownMapPage;
             OnMain(() => DependencyService.Get<Customer.Interfaces.ICustomerDetailsManager>().UpdateCustomer(new Customer.Model.CustomerDetails { Name = "Ana Pop", PhoneNumber = "0722000000", Email = "ana@example.com" }));
             return map;
         }
+
+        /// <summary>
+        /// The activity that the last start launched.
+        /// </summary>
+        public static Android.App.Activity Activity { get; private set; }
 
         public static void CallTaxiFrom(Customer.Pages.MapPage map)
         {
@@ -165,6 +170,11 @@ namespace CustomerDroid.Tests
         /// What the stand-in holds now: orders, chats, ratings, feedback, cards and payments.
         /// </summary>
         public string State() => new System.Net.Http.HttpClient().GetStringAsync(Url + "stub/state").Result;
+
+        /// <summary>
+        /// The server goes away, as when it cannot be reached.
+        /// </summary>
+        public void Stop() => _process.Kill(true);
 
         public void Dispose()
         {
