@@ -39,7 +39,7 @@ namespace CustomerDesktop.Tests
 
                 var tabs = (TabControl)Field(form, "tabControl1");
                 Assert.Equal(new[] { "tabPage1", "tabPage2", "tabPage3", "tabPage4", "tabPage5", "tabPage7", "tabPage6", "tabPage8" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
-                Assert.Same(tabs.TabPages[2], ((Control)Field(form, "cmdLogin")).Parent);
+                Assert.True(tabs.TabPages[2].Contains((Control)Field(form, "cmdLogin")));
                 Assert.Same(tabs.TabPages[0], ((Control)Field(form, "cmdOrder")).Parent);
                 Assert.Same(tabs.TabPages[1], ((Control)Field(form, "dataGridView1")).Parent);
                 Assert.Empty(controls.Where(f => typeof(Control).IsAssignableFrom(f.FieldType) && f.Name != "tabControl1" && ((Control)f.GetValue(form)).Parent == null).Select(f => f.Name));

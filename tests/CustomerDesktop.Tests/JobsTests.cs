@@ -99,6 +99,7 @@ namespace CustomerDesktop.Tests
 
                 desk.Click("cmdOrder");
                 Assert.True(desk.Get<TabControl>("tabControl1").SelectedIndex == 1, string.Join(" | ", desk.Messages));
+                Assert.Contains(desk.Messages, m => m.Contains("접수하시겠습니까?"));
                 Assert.Equal("명동1가", Scalar("select F_CUST_ADDRDONGNM1 from N_ORDER order by f_seq desc"));
 
                 desk.Click("cmdInq");
@@ -209,12 +210,13 @@ namespace CustomerDesktop.Tests
         const string Dot = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg==";
 
         /// <summary>
-        /// A delivered order of the customer's for today, with the receiver's signature.
+        /// A delivered order of the customer's for today, with the receiver's signature and the
+        /// zero extra fees that an order is saved with.
         /// </summary>
         static void Delivered(int customer, int fee, int mileage)
         {
-            Scalar("insert into N_ORDER (F_BRAN_CD, F_ORDER_DTE, F_ORDER_TIME, F_STATUS, F_CUSTOMER_SEQ, F_CUST_ADDRDONGNM1, F_CUST_ADDRDONGNM2, F_ORDER_TOTFEE, F_CUST_MILEAGE, F_ETC4, F_SIGN) " +
-                   "values ('00001', convert(varchar,getdate(),112), '0930', '16', " + customer + ", N'명동1가', N'역삼동', " + fee + ", " + mileage + ", '1', '" + Dot + "')");
+            Scalar("insert into N_ORDER (F_BRAN_CD, F_ORDER_DTE, F_ORDER_TIME, F_STATUS, F_CUSTOMER_SEQ, F_CUST_ADDRDONGNM1, F_CUST_ADDRDONGNM2, F_ORDER_TOTFEE, F_ORDER_TFEE, F_ORDER_ADDFEE, F_CUST_MILEAGE, F_ETC4, F_SIGN) " +
+                   "values ('00001', convert(varchar,getdate(),112), '0930', '16', " + customer + ", N'명동1가', N'역삼동', " + fee + ", 0, 0, " + mileage + ", '1', '" + Dot + "')");
         }
 
         [Fact]
@@ -234,13 +236,21 @@ namespace CustomerDesktop.Tests
                 desk.Click("cmdInq");
                 var list = desk.Get<DataGridView>("dataGridView1");
                 list.CurrentCell = list.Rows[0].Cells[3];
-                typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(list, new object[] { new DataGridViewCellEventArgs(3, 0) });
+                var cellClick = typeof(DataGridView).GetMethod("OnCellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                cellClick.Invoke(list, new object[] { new DataGridViewCellEventArgs(3, 0) });
                 Assert.Equal(1, signature.Width);
 
                 desk.Click("button16");
                 var own = desk.Get<DataGridView>("dataGridView8");
                 Assert.Equal("홍길동", own.Rows[0].Cells["f_cust_prsnm1"].Value);
+
+                // The account's row shows its summary; a row of the summary shows its orders.
+                own.CurrentCell = own.Rows[0].Cells[1];
+                cellClick.Invoke(own, new object[] { new DataGridViewCellEventArgs(1, 0) });
+                var summary = desk.Get<DataGridView>("dataGridView10");
+                summary.CurrentCell = summary.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["d_cust_prs"].Value == "홍길동").Cells[1];
+                cellClick.Invoke(summary, new object[] { new DataGridViewCellEventArgs(1, summary.CurrentCell.RowIndex) });
+                Assert.Equal("15,000", desk.Get<DataGridView>("dataGridView11").Rows[0].Cells["d_ORDER_TOTFEE"].Value);
             }
         }
     
