@@ -17,6 +17,19 @@ namespace CustomerDroid.Tests
 
         public void Dispose() => _server.Dispose();
 
+        /// <summary>
+        /// The user types a card's details and accepts the terms.
+        /// </summary>
+        static void FillCard(AddCardPage add, string number) => OnMain(() =>
+        {
+            add.FindByName<Entry>("nameEntry").Text = "ANA POP";
+            add.FindByName<Entry>("numberEntry").Text = number;
+            add.FindByName<Picker>("expirationMonthPicker").SelectedItem = "12";
+            add.FindByName<Picker>("expirationYearPicker").SelectedItem = DateTime.Now.Year + 1;
+            add.FindByName<Entry>("cvvEntry").Text = "123";
+            add.FindByName<CheckBox>("checkBox").IsChecked = true;
+        });
+
         [Fact]
         public void CardIsAddedPaidWithAndRemoved()
         {
@@ -27,15 +40,7 @@ namespace CustomerDroid.Tests
             Tap(cards, "AddCard_Clicked");
             var add = WaitFor(() => Detail.CurrentPage as AddCardPage, page => page != null);
 
-            OnMain(() =>
-            {
-                add.FindByName<Entry>("nameEntry").Text = "ANA POP";
-                add.FindByName<Entry>("numberEntry").Text = "4111111111111112";
-                add.FindByName<Picker>("expirationMonthPicker").SelectedItem = "12";
-                add.FindByName<Picker>("expirationYearPicker").SelectedItem = DateTime.Now.Year + 1;
-                add.FindByName<Entry>("cvvEntry").Text = "123";
-                add.FindByName<CheckBox>("checkBox").IsChecked = true;
-            });
+            FillCard(add, "4111111111111112");
             Assert.False(OnMain(() => add.FindByName<Forms9Patch.Button>("AddCardBtn").IsEnabled));
             OnMain(() => add.FindByName<Entry>("numberEntry").Text = "4111111111111111");
             Assert.True(OnMain(() => add.FindByName<Forms9Patch.Button>("AddCardBtn").IsEnabled));
@@ -79,15 +84,7 @@ namespace CustomerDroid.Tests
             OpenMenu("Cardurile mele");
             Tap(WaitFor(() => Detail.CurrentPage as CardsPage, page => page != null), "AddCard_Clicked");
             var add = WaitFor(() => Detail.CurrentPage as AddCardPage, page => page != null);
-            OnMain(() =>
-            {
-                add.FindByName<Entry>("nameEntry").Text = "ANA POP";
-                add.FindByName<Entry>("numberEntry").Text = "4111111111111111";
-                add.FindByName<Picker>("expirationMonthPicker").SelectedItem = "12";
-                add.FindByName<Picker>("expirationYearPicker").SelectedItem = DateTime.Now.Year + 1;
-                add.FindByName<Entry>("cvvEntry").Text = "123";
-                add.FindByName<CheckBox>("checkBox").IsChecked = true;
-            });
+            FillCard(add, "4111111111111111");
             _server.Stop();
 
             // The alert waits for the user; once pressed, the add button works again.
