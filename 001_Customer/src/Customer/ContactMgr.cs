@@ -50,13 +50,13 @@ namespace Customer
                 // ints and go in unquoted.
                 sb.Append(" values('" + SqlEscape(ct.ID) + "','" + SqlEscape(ct.CustID) + "','" + ct.CreateDate + "','" + SqlEscape(ct.CreateUser) + "',");
                 sb.Append("'" + SqlEscape(ct.ContactName) + "','" + SqlEscape(ct.Sex) + "','" + SqlEscape(ct.ContactCompany) + "','" + SqlEscape(ct.Role) + "','" + SqlEscape(ct.CompanyType) + "'," + ct.ContactLevel + "," + ct.ContactType + ",");
-                sb.Append("'" + SqlEscape(ct.Mobile) + "','" + SqlEscape(ct.WorkPhone) + "','" + SqlEscape(ct.FamilyPhone) + "','" + SqlEscape(ct.Fax) + "','" + SqlEscape(ct.Birthday) + "','" + SqlEscape(ct.Email) + "','" + SqlEscape(ct.Address) + "','" + SqlEscape(ct.Hobby) + "','" + SqlEscape(ct.Memo) + "')");
+                sb.Append("'" + SqlEscape(ct.Mobile) + "','" + SqlEscape(ct.WorkPhone) + "','" + SqlEscape(ct.FamilyPhone) + "','" + SqlEscape(ct.Fax) + "'," + ((ct.Birthday == null || ct.Birthday.Trim() == "") ? "NULL" : "'" + SqlEscape(ct.Birthday) + "'") + ",'" + SqlEscape(ct.Email) + "','" + SqlEscape(ct.Address) + "','" + SqlEscape(ct.Hobby) + "','" + SqlEscape(ct.Memo) + "')");
             }
 			else
 			{
 				// The update rewrites only the descriptive fields. ID, CustID, CreateDate and
 				// CreateUser keep their stored values.
-				sb.Append("Update Company_Contact Set contactname = '"+SqlEscape(ct.ContactName) +"',sex = '"+ SqlEscape(ct.Sex) +"',contactcompany = '"+ SqlEscape(ct.ContactCompany) +"',role = '"+ SqlEscape(ct.Role) +"',companytype = '"+ SqlEscape(ct.CompanyType) +"',contactlevel = "+ ct.ContactLevel +",contacttype = "+ ct.ContactType +",mobile = '"+ SqlEscape(ct.Mobile) +"',workphone = '"+ SqlEscape(ct.WorkPhone) +"',familyphone = '"+ SqlEscape(ct.FamilyPhone) +"',fax = '"+ SqlEscape(ct.Fax) +"',birthday = '"+ SqlEscape(ct.Birthday) +"',email = '"+ SqlEscape(ct.Email) +"',address = '"+ SqlEscape(ct.Address) +"',hobby = '"+ SqlEscape(ct.Hobby) +"',memo = '"+ SqlEscape(ct.Memo) +"'");
+				sb.Append("Update Company_Contact Set contactname = '"+SqlEscape(ct.ContactName) +"',sex = '"+ SqlEscape(ct.Sex) +"',contactcompany = '"+ SqlEscape(ct.ContactCompany) +"',role = '"+ SqlEscape(ct.Role) +"',companytype = '"+ SqlEscape(ct.CompanyType) +"',contactlevel = "+ ct.ContactLevel +",contacttype = "+ ct.ContactType +",mobile = '"+ SqlEscape(ct.Mobile) +"',workphone = '"+ SqlEscape(ct.WorkPhone) +"',familyphone = '"+ SqlEscape(ct.FamilyPhone) +"',fax = '"+ SqlEscape(ct.Fax) +"',birthday = "+ ((ct.Birthday == null || ct.Birthday.Trim() == "") ? "NULL" : "'"+ SqlEscape(ct.Birthday) +"'") +",email = '"+ SqlEscape(ct.Email) +"',address = '"+ SqlEscape(ct.Address) +"',hobby = '"+ SqlEscape(ct.Hobby) +"',memo = '"+ SqlEscape(ct.Memo) +"'");
 				sb.Append(" where id = '"+ SqlEscape(ct.ID) +"'");
 			}
 			
