@@ -58,6 +58,12 @@ namespace Customer
             return dt;
         }
 
+        internal static string JsAttrEncode(string s)
+        {
+            string js = s.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+            return System.Net.WebUtility.HtmlEncode(js);
+        }
+
         private static string ToLiteralList(string list)
         {
             if (list == null || list.Trim() == "")
@@ -127,9 +133,9 @@ namespace Customer
                     {
                         foreach (DataRow row in dt.Rows)
                         {
-                            dataresult += "<tr id=\"tr_" + row["cust_id"].ToString() + "\"  onclick=\"setTrcolor('" + row["cust_id"].ToString() + "')\">";
+                            dataresult += "<tr id=\"tr_" + System.Net.WebUtility.HtmlEncode(row["cust_id"].ToString()) + "\"  onclick=\"setTrcolor('" + JsAttrEncode(row["cust_id"].ToString()) + "')\">";
 
-                            dataresult += "<td align=\"center\">" + row["cust_name"].ToString() + "</td>";
+                            dataresult += "<td align=\"center\">" + System.Net.WebUtility.HtmlEncode(row["cust_name"].ToString()) + "</td>";
                             if (row["cust_type"].ToString() == "0")
                             {
                                 dataresult += "<td align=\"center\" >机构</td>";
@@ -138,13 +144,13 @@ namespace Customer
                             {
                                 dataresult += "<td align=\"center\" >个人</td>";
                             }
-                            dataresult += "<td align=\"center\" >" + row["cust_certno"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_zipcode"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_address"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_phone"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_mobilephone"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_faxno"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\" >" + row["cust_email"].ToString() + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_certno"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_zipcode"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_address"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_phone"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_mobilephone"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_faxno"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\" >" + System.Net.WebUtility.HtmlEncode(row["cust_email"].ToString()) + "</td>";
                             dataresult += "</tr>";
                         }
                     }
@@ -266,7 +272,7 @@ namespace Customer
         public DataTable ExcelToData(string pathname)
         {
             DataTable dtexcel = new DataTable();
-            string filetype = pathname.Split('.')[1];
+            string filetype = System.IO.Path.GetExtension(pathname).TrimStart('.');
             string pp = System.Configuration.ConfigurationManager.AppSettings["ExcelSavePath"].ToString() + pathname;
             StringBuilder strsql = new StringBuilder();
             //获取excel文件全路径名
