@@ -133,9 +133,9 @@ namespace Customer
                     {
                         foreach (DataRow row in dt.Rows)
                         {
-                            dataresult += "<tr id=\"tr_" + row["cust_id"].ToString() + "\"  onclick=\"setTrcolor('" + row["cust_id"].ToString() + "')\">";
-                            dataresult += "<td align=\"center\">" + row["cust_id"].ToString() + "</td>";
-                            dataresult += "<td align=\"center\">" + row["cust_name"].ToString() + "</td>";
+                            dataresult += "<tr id=\"tr_" + System.Net.WebUtility.HtmlEncode(row["cust_id"].ToString()) + "\"  onclick=\"setTrcolor('" + CustInfoSelect.JsAttrEncode(row["cust_id"].ToString()) + "')\">";
+                            dataresult += "<td align=\"center\">" + System.Net.WebUtility.HtmlEncode(row["cust_id"].ToString()) + "</td>";
+                            dataresult += "<td align=\"center\">" + System.Net.WebUtility.HtmlEncode(row["cust_name"].ToString()) + "</td>";
                             dataresult += "<td align=\"center\">" + row["conf_date"].ToString() + "</td>";
                             dataresult += "<td align=\"center\">" + row["obj_desc"].ToString() + "</td>";
                             dataresult += "<td align=\"center\">" + row["conf_confirmshares"].ToString() + "</td>";
@@ -205,7 +205,7 @@ namespace Customer
         public DataTable ExcelToData(string pathname)
         {
             DataTable dtexcel = new DataTable();
-            string filetype = pathname.Split('.')[1];
+            string filetype = System.IO.Path.GetExtension(pathname).TrimStart('.');
             string pp = System.Configuration.ConfigurationManager.AppSettings["ExcelSavePath"].ToString() + pathname;
             StringBuilder strsql = new StringBuilder();
             //获取excel文件全路径名
@@ -303,6 +303,11 @@ namespace Customer
                     Sql.Append(" and dm.obj_value in(" + ToLiteralList(tradetype) + ")");
                 }
             }
+            if (Sql.Length == 0)
+            {
+                LogService.Write("getCount:" + dataresult);
+                return 0;
+            }
             return Convert.ToInt32(ord.ExecuteSale(Sql.ToString()));
         }
 
@@ -329,9 +334,9 @@ namespace Customer
                 {
                     foreach (DataRow row in dt.Rows)
                     {
-                        dataresult += "<tr id=\"tr_" + row["cust_id"].ToString() + "\"  onclick=\"setTrcolor('" + row["cust_id"].ToString() + "')\">";
-                        dataresult += "<td align=\"center\">" + row["cust_id"].ToString() + "</td>";
-                        dataresult += "<td align=\"center\">" + row["cust_name"].ToString() + "</td>";
+                        dataresult += "<tr id=\"tr_" + System.Net.WebUtility.HtmlEncode(row["cust_id"].ToString()) + "\"  onclick=\"setTrcolor('" + CustInfoSelect.JsAttrEncode(row["cust_id"].ToString()) + "')\">";
+                        dataresult += "<td align=\"center\">" + System.Net.WebUtility.HtmlEncode(row["cust_id"].ToString()) + "</td>";
+                        dataresult += "<td align=\"center\">" + System.Net.WebUtility.HtmlEncode(row["cust_name"].ToString()) + "</td>";
                         dataresult += "<td align=\"center\">" + row["conf_date"].ToString() + "</td>";
                         dataresult += "<td align=\"center\">" + row["obj_desc"].ToString() + "</td>";
                         dataresult += "<td align=\"center\">" + row["conf_confirmshares"].ToString() + "</td>";
