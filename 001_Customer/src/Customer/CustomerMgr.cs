@@ -70,7 +70,7 @@ namespace Customer
                         #region 动态绑定
                         for (int j = 0; j < dtColumns.Rows.Count; j++)
                         {
-                            string str = dtData.Rows[i][j+1].ToString();
+                            string str = System.Net.WebUtility.HtmlEncode(dtData.Rows[i][j+1].ToString());
                             strtr += " <td style=\"white-space:nowrap\" align=\"left\">&nbsp;&nbsp;&nbsp;&nbsp;" + str + "</td>\n";
                         }
                         #endregion
@@ -96,8 +96,8 @@ namespace Customer
             string sqlstr = "";
             if (Type != null && Type.Trim().Length > 0)
             {
-                sqlstr = " select * from(select rownum as no ,t.* from DC_CUSTOMERINFO t order by no desc) where cust_type='" + SqlText(Type)
-                    + "' and no >=" + PageStart.ToString() + " and no <=" + PageEnd.ToString() + " order by no desc ";
+                sqlstr = " select * from(select rownum as no ,t.* from DC_CUSTOMERINFO t where cust_type='" + SqlText(Type)
+                    + "' order by no desc) where no >=" + PageStart.ToString() + " and no <=" + PageEnd.ToString() + " order by no desc ";
             }
             else
                 sqlstr = " select * from(select rownum as no ,t.* from DC_CUSTOMERINFO t order by no desc ) where no >=" + PageStart.ToString() + " and no <=" + PageEnd.ToString() + " order by no desc ";
@@ -201,6 +201,7 @@ namespace Customer
             }
             if (count == 0)
             {
+                strSql.Remove(0, strSql.Length);
                 strSql.Append("insert into crm_Account_FundCode(crm_Account_FundCode_id,accountid,fundcode)");
                 strSql.Append(" values('" + Guid.NewGuid().ToString() + "','" + SqlText(cf.AccountID) + "','" + SqlText(cf.FundCode) + "')");
             }
@@ -472,6 +473,8 @@ namespace Customer
 
             if (CustomerType != "3")
                 strSql.Append(" where t1.CUST_TYPE = '" + SqlText(CustomerType) + "' ");//查询客户类型
+            else
+                strSql.Append(" where 1=1 ");
 
             if (AccountID.Length > 0)
                 strSql.Append(" and acco_id like '%" + SqlText(AccountID) + "%'");//查询客户基金账号信息
@@ -613,6 +616,8 @@ namespace Customer
 
             if (CustomerType != "3")
                 strSql.Append(" where t1.CUST_TYPE = '" + SqlText(CustomerType) + "' ");//查询客户类型
+            else
+                strSql.Append(" where 1=1 ");
 
             if (AccountID.Length > 0)
                 strSql.Append(" and acco_id like '%" + SqlText(AccountID) + "%'");//查询客户基金账号信息
@@ -1077,7 +1082,7 @@ namespace Customer
             sqlstr += " FROM (SELECT CH.CRM_NAME 代销机构,F.FUND_NAME 基金名称,D.DICT_NAME 交易类型,S.BUSI_CODE,ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(S.SHAREHIS_CDATE) 交易日期,";
             sqlstr += " BUYNAV.FDAY_NAV 购买净值,ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(TO_CHAR(SYSDATE,'yyyymmdd')) 当前日期,";
             sqlstr += " S.SHAREHIS_AVAILABLEVOL 持有份额,S.SHAREHIS_AVAILABLEVOL * NEWNAV.FDAY_NAV 持仓金额,";
-            sqlstr += " SUM(S.SHAREHIS_AVAILABLEVOL * (CASE WHEN DIV.REGISTRATIONDATE >= S.SHAREHIS_CDATE AND DIV.REGISTRATIONDATE < ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY('20111105') THEN DIV.DIVIDENDPERUNIT ELSE 0 END)) 分红金额";
+            sqlstr += " SUM(S.SHAREHIS_AVAILABLEVOL * (CASE WHEN DIV.REGISTRATIONDATE >= S.SHAREHIS_CDATE AND DIV.REGISTRATIONDATE < ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(TO_CHAR(SYSDATE,'yyyymmdd')) THEN DIV.DIVIDENDPERUNIT ELSE 0 END)) 分红金额";
             sqlstr += " FROM DC_SHAREHISTORY S LEFT JOIN DC_DIVENT_DETAIL DIV ON DIV.BUSINESSCODE = '143' AND DIV.DEFDIVIDENDMETHOD = '1'";
             sqlstr += " AND DIV.FUNDCODE = S.FUND_CODE AND DIV.TAACCOUNTID = S.ACCO_ID AND DIV.TRANSACTIONACCOUNTID = S.TRADE_ID, DC_TAACCOUNT A, CRM_CHANNELEXTENSIONBASE CH,";
             sqlstr += " DC_FUNDINFO F, DC_DICTIONARY D, DC_FUNDDAY BUYNAV, DC_FUNDDAY NEWNAV";
@@ -1140,7 +1145,7 @@ namespace Customer
             sqlstr += " FROM ( select rownum rn, B1.* from (SELECT CH.CRM_NAME 代销机构,F.FUND_NAME 基金名称,D.DICT_NAME 交易类型,S.BUSI_CODE,ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(S.SHAREHIS_CDATE) 交易日期,";
             sqlstr += " BUYNAV.FDAY_NAV 购买净值,ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(TO_CHAR(SYSDATE,'yyyymmdd')) 当前日期,";
             sqlstr += " S.SHAREHIS_AVAILABLEVOL 持有份额,S.SHAREHIS_AVAILABLEVOL * NEWNAV.FDAY_NAV 持仓金额,";
-            sqlstr += " SUM(S.SHAREHIS_AVAILABLEVOL * (CASE WHEN DIV.REGISTRATIONDATE >= S.SHAREHIS_CDATE AND DIV.REGISTRATIONDATE < ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY('20111105') THEN DIV.DIVIDENDPERUNIT ELSE 0 END)) 分红金额";
+            sqlstr += " SUM(S.SHAREHIS_AVAILABLEVOL * (CASE WHEN DIV.REGISTRATIONDATE >= S.SHAREHIS_CDATE AND DIV.REGISTRATIONDATE < ETL.PKG_COMMON.FUNC_GET_LASTWORKDAY(TO_CHAR(SYSDATE,'yyyymmdd')) THEN DIV.DIVIDENDPERUNIT ELSE 0 END)) 分红金额";
             sqlstr += " FROM DC_SHAREHISTORY S LEFT JOIN DC_DIVENT_DETAIL DIV ON DIV.BUSINESSCODE = '143' AND DIV.DEFDIVIDENDMETHOD = '1'";
             sqlstr += " AND DIV.FUNDCODE = S.FUND_CODE AND DIV.TAACCOUNTID = S.ACCO_ID AND DIV.TRANSACTIONACCOUNTID = S.TRADE_ID, DC_TAACCOUNT A,";
             sqlstr += " CRM_CHANNELEXTENSIONBASE CH, DC_FUNDINFO F, DC_DICTIONARY D, DC_FUNDDAY BUYNAV, DC_FUNDDAY NEWNAV ";
@@ -1394,7 +1399,7 @@ namespace Customer
                         dh.ExecuteSql(sql);
                         if (item["crm_birthday"].ToString() != "")
                         {
-                            sql = "update crm_latent_linkmanextensionbase set birthday = '" + SqlText(item["crm_birthday"]) + "' where crm_orgconlinkmanid ='" + new_orgconlinkmanid + "'";
+                            sql = "update crm_orgconlinkmanextensionbase set birthday = '" + SqlText(item["crm_birthday"]) + "' where crm_orgconlinkmanid ='" + new_orgconlinkmanid + "'";
                             dh.ExecuteSql(sql);
                         }
                         #endregion
