@@ -224,6 +224,8 @@ namespace CustomerDesktop.Tests
         {
             Delivered(1, 15000, 150);
             Delivered(2, 8000, 80);
+            // The account's staff member is linked to another account as well.
+            Scalar("insert into N_CUSTOMER_DEPT values (3, 2)");
             Desk.SavedLogin("demo@example.com", "1234");
             using (var desk = new Desk())
             {
@@ -248,6 +250,7 @@ namespace CustomerDesktop.Tests
                 own.CurrentCell = own.Rows[0].Cells[1];
                 cellClick.Invoke(own, new object[] { new DataGridViewCellEventArgs(1, 0) });
                 var summary = desk.Get<DataGridView>("dataGridView10");
+                Assert.Equal("23,000", desk["tamt1"]);
                 summary.CurrentCell = summary.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["d_cust_prs"].Value == "홍길동").Cells[1];
                 cellClick.Invoke(summary, new object[] { new DataGridViewCellEventArgs(1, summary.CurrentCell.RowIndex) });
                 Assert.Equal("15,000", desk.Get<DataGridView>("dataGridView11").Rows[0].Cells["d_ORDER_TOTFEE"].Value);

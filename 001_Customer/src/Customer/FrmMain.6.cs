@@ -66,8 +66,8 @@ namespace CUSTOMER {
             sql += "  ,0 as req_amt ";
             // dc_camt is the negated sum of F_ORDER_ADDFEE over every matched order, whatever its
             // f_etc4 value. For example, additional fees of 500 and 300 give -800. SUM skips NULL
-            // fees, and if every fee in a group is NULL the column comes back NULL.
-            sql += "  ,sum(a.F_ORDER_ADDFEE*-1) as dc_camt ";
+            // fees, and if every fee in a group is NULL the column comes back as 0.
+            sql += "  ,isnull(sum(a.F_ORDER_ADDFEE*-1),0) as dc_camt ";
             sql += "  from n_order a with(nolock) ";
             sql += "    join n_customer b with(nolock) on a.f_customer_seq  = b.f_seq ";
             // The first branch takes only the account's own orders with status '16' and groups
@@ -98,9 +98,9 @@ namespace CUSTOMER {
             sql += "  ,sum(case when a.f_etc4 in ('1','2','3') then a.F_ORDER_TOTFEE else 0 end)  as dc_totamt ";
             sql += "  ,0 as dc_vat ";
             sql += "  ,0 as req_amt ";
-            sql += "  ,sum(a.F_ORDER_ADDFEE*-1) as dc_camt ";
+            sql += "  ,isnull(sum(a.F_ORDER_ADDFEE*-1),0) as dc_camt ";
             sql += "  from n_order a with(nolock) ";
-            sql += "    join N_CUSTOMER_DEPT c with(nolock) on a.F_CUSTOMER_SEQ = c.F_SAWON_SEQ ";
+            sql += "    join N_CUSTOMER_DEPT c with(nolock) on a.F_CUSTOMER_SEQ = c.F_SAWON_SEQ and c.F_ADMIN_SEQ = '" + custseq + "' ";
             sql += "    join n_customer b with(nolock) on b.F_SEQ = c.F_SAWON_SEQ ";
             // This second branch takes orders placed by staff whose N_CUSTOMER_DEPT row names this
             // account in F_ADMIN_SEQ. Grouping on the staff member's n_customer row gives each
@@ -283,7 +283,7 @@ namespace CUSTOMER {
             sql += "  ,a.F_CUST_ADDRDONGNM2 as d_CUST_ADDRDONGNM2 ";
             sql += "  ,a.F_ORDER_TOTFEE as d_ORDER_TOTFEE ";
             sql += "  ,a.F_ORDER_TFEE as d_ORDER_TFEE ";
-            sql += "  ,a.F_ORDER_ADDFEE as d_ORDER_ADDFEE ";
+            sql += "  ,isnull(a.F_ORDER_ADDFEE,0) as d_ORDER_ADDFEE ";
             sql += "  ,[dbo].[FN_KISANM](a.F_KISA_PSEQ)  AS d_kisanm ";
             sql += "  ,a.f_order_bigo as d_order_bigo ";
             sql += "  from n_order a with(nolock) ";
