@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Customer.Interfaces;
@@ -347,7 +348,7 @@ namespace Customer.Managers
 		{
 			try
 			{
-				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_NOTIFICATION + "/" + gpsCoordinates.GpsLong + "/" + gpsCoordinates.GpsLat, null, null, TIMEOUT_REJECTTAXI_MS);
+				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_NOTIFICATION + "/" + gpsCoordinates.GpsLong.ToString(CultureInfo.InvariantCulture) + "/" + gpsCoordinates.GpsLat.ToString(CultureInfo.InvariantCulture), null, null, TIMEOUT_REJECTTAXI_MS);
 				if (responseString != null)
 				{
 					NotificationResponse response = JsonConvert.DeserializeObject<NotificationResponse>(responseString);
@@ -368,7 +369,7 @@ namespace Customer.Managers
 		{
 			try
 			{
-				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_ADDRESSBYLOCATION + "/" + gpsCoordinates.GpsLong + "/" + gpsCoordinates.GpsLat, null, null, TIMEOUT_REJECTTAXI_MS);
+				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_ADDRESSBYLOCATION + "/" + gpsCoordinates.GpsLong.ToString(CultureInfo.InvariantCulture) + "/" + gpsCoordinates.GpsLat.ToString(CultureInfo.InvariantCulture), null, null, TIMEOUT_REJECTTAXI_MS);
 				if (responseString != null)
 				{
 					AddressByLocationResponse response = JsonConvert.DeserializeObject<AddressByLocationResponse>(responseString);
@@ -391,9 +392,9 @@ namespace Customer.Managers
 		{
 			try
 			{
-				// Only the street text is URL-encoded. The coordinates go in as the default
-				// ToString output, so the decimal separator depends on the current culture.
-				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_LOCATIONSBYADDRESS + "/" + gpsCoordinates.GpsLong + "/" + gpsCoordinates.GpsLat + "/" + System.Web.HttpUtility.UrlPathEncode(streetNameAndNumber), null, null, TIMEOUT_REJECTTAXI_MS);
+				// Only the street text is URL-encoded. The coordinates go in with a decimal point,
+				// whatever the current culture.
+				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_LOCATIONSBYADDRESS + "/" + gpsCoordinates.GpsLong.ToString(CultureInfo.InvariantCulture) + "/" + gpsCoordinates.GpsLat.ToString(CultureInfo.InvariantCulture) + "/" + System.Web.HttpUtility.UrlPathEncode(streetNameAndNumber), null, null, TIMEOUT_REJECTTAXI_MS);
 				if (responseString != null)
 				{
 					LocationsByAddressResponse response = JsonConvert.DeserializeObject<LocationsByAddressResponse>(responseString);
@@ -415,7 +416,7 @@ namespace Customer.Managers
 		{
 			try
 			{
-				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_NATIONALLOCATION + "/" + gpsCoordinates.GpsLong + "/" + gpsCoordinates.GpsLat, null, null, TIMEOUT_REJECTTAXI_MS);
+				string responseString = await WebCallUtils.SendPostApplicationJSONAsync(SERVER_URL, METHOD_NATIONALLOCATION + "/" + gpsCoordinates.GpsLong.ToString(CultureInfo.InvariantCulture) + "/" + gpsCoordinates.GpsLat.ToString(CultureInfo.InvariantCulture), null, null, TIMEOUT_REJECTTAXI_MS);
 				if (responseString != null)
 				{
 					NationalLocationResponse response = JsonConvert.DeserializeObject<NationalLocationResponse>(responseString);
