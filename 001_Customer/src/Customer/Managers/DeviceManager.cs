@@ -37,7 +37,7 @@ namespace Customer.Managers
 		{
 			// The offset is in minutes, with UTC minus local time. For example, at UTC+2 it gives
 			// -120.
-			get { return (int)(DateTime.UtcNow - DateTime.Now).TotalMinutes; }
+			get { return (int)Math.Round((DateTime.UtcNow - DateTime.Now).TotalMinutes); }
 		}
 
 		private string _deviceIp = "";
