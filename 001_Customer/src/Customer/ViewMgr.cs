@@ -449,8 +449,10 @@ namespace Customer
         public DataTable GetViewDataByViewID(string ViewID)
         {
             // The header and conditions are read before the query is built. A missing view makes
-            // vb null, and the next line throws outside the try.
+            // vb null, and null is returned.
             View_BaseInformation vb = GetView_BaseInfoByViewID(ViewID);
+            if (vb == null)
+                return null;
             ArrayList Con = GetViewConditionByViewID(ViewID);
             View_Condition vc = null;
             DataTable ViewData = new DataTable();
@@ -493,9 +495,9 @@ namespace Customer
             {
                 Sb = new StringBuilder();
                 Sb.Append("delete from dbo.View_condition where viewid = '" + SqlText(ViewID) + "'");
-                // The condition delete must remove at least one row. A view with no conditions
-                // therefore stops the chain here and keeps its columns row.
-                if (dh.ExecuteSql(Sb.ToString()) > 0)
+                // Any result other than 9999 counts as success, so a view with no conditions
+                // still goes on to have its columns row deleted.
+                if (9999 != dh.ExecuteSql(Sb.ToString()))
                 {
                     Sb = new StringBuilder();
                     Sb.Append("delete from dbo.ViewColumns where viewid = '" + SqlText(ViewID) + "'");
