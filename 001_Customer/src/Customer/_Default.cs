@@ -72,6 +72,7 @@ namespace Customer
             {
                 CustomertDB db = new CustomertDB(true);
                 LoadCustomer(ref db.m_db);
+                db.Close();
             }
 
         }
@@ -216,6 +217,7 @@ namespace Customer
                 ix++;
             }
             LoadCustSchedule(ref db.m_db);
+            db.Close();
         }
 
 
@@ -272,12 +274,14 @@ namespace Customer
         {
             CustomertDB db = new CustomertDB(true);
             LoadCustomer(ref db.m_db);
+            db.Close();
         }
 
         protected void lstCustomer_Init(object sender, EventArgs e)
         {
             CustomertDB db = new CustomertDB(true);
             LoadCustomer(ref db.m_db);
+            db.Close();
         }
 
         protected void lstCustomer_SelectedIndexChanged(object sender, EventArgs e)
@@ -285,6 +289,7 @@ namespace Customer
             CustomertDB db = new CustomertDB(true);
             LoadCustInfo(ref db.m_db);
             LoadCustSchedule(ref db.m_db);
+            db.Close();
         }
 
         protected void btnShowSchedule_Click(object sender, EventArgs e)
@@ -292,6 +297,7 @@ namespace Customer
             CustomertDB db = new CustomertDB(true);
             LoadCustInfo(ref db.m_db);
             LoadCustSchedule(ref db.m_db);
+            db.Close();
         }
 
         protected string ToDash(string str)
@@ -320,8 +326,14 @@ namespace Customer
                 txtFinishDate.Text = txtSingleDate.Text;
             }
 
-            DateTime start = DateTime.Parse(txtSingleDate.Text);
-            DateTime Finish = DateTime.Parse(txtFinishDate.Text).AddDays(1);
+            DateTime start;
+            DateTime Finish;
+            if (!DateTime.TryParse(txtSingleDate.Text, out start) || !DateTime.TryParse(txtFinishDate.Text, out Finish))
+            {
+                ltStatus.Text += "日付が不正です<br/>";
+                return;
+            }
+            Finish = Finish.AddDays(1);
 
             if (start > Finish)
             {
