@@ -173,7 +173,6 @@ namespace Customer
 
         protected void GetSchedule() {
 
-            MySQLClass.CustomertDB db = new MySQLClass.CustomertDB(true);
             string cid = Request["customerid"];
             if (cid == null) return;
             string json = "";
