@@ -200,6 +200,8 @@ namespace CUSTOMER
             string hhh = t_dong.Text;
             string iii = t_dongcd.Text;
             string jjj = t_postno.Text;
+            string kkk = t_lat.Text;
+            string lll = t_lng.Text;
 
             T_COMPNM.Text = T_COMPNM1.Text;
             T_DEPTNM.Text = T_DEPTNM1.Text;
@@ -211,6 +213,8 @@ namespace CUSTOMER
             t_dong.Text = t_dong1.Text;
             t_dongcd.Text = t_dongcd1.Text;
             t_postno.Text = t_postno1.Text;
+            t_lat.Text = t_lat1.Text;
+            t_lng.Text = t_lng1.Text;
 
             T_COMPNM1.Text = aaa;
             T_DEPTNM1.Text = bbb;
@@ -222,6 +226,8 @@ namespace CUSTOMER
             t_dong1.Text = hhh;
             t_dongcd1.Text = iii;
             t_postno1.Text = jjj;
+            t_lat1.Text = kkk;
+            t_lng1.Text = lll;
 
         }
 
