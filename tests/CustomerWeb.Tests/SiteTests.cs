@@ -35,6 +35,8 @@ namespace CustomerWeb.Tests
                 ["cmbCustHead"] = "か", ["lstCustomer"] = "2", ["txtSingleDate"] = first, ["txtFinishDate"] = last,
                 ["chkmorning"] = "on", ["chkeve"] = "on", ["middle"] = "rdoMorning", ["chkFinDay"] = "on", ["txtSingleNote"] = "シャンプー"
             };
+            page.Post(new Dictionary<string, string>(order) { ["txtSingleDate"] = "2026/13/45", ["btnConfirm"] = "確認" });
+            Assert.Contains("日付が不正です", page.Page);
             page.Post(new Dictionary<string, string>(order) { ["btnConfirm"] = "確認" });
             Assert.Equal(new[] { first + ",101", DateTime.Today.AddDays(2).ToString("yyyy/MM/dd") + ",100", last + ",010" }, page.Options("lstScheduleConfirm").Select(o => o.Item1));
             page.Post(new Dictionary<string, string>(order) { ["btnCreateSingle"] = "予定作成" });
@@ -80,6 +82,7 @@ namespace CustomerWeb.Tests
         public void SuggestAndWebServiceAnswer()
         {
             Assert.Equal("ドッグフード\nドッグラン\nドッグカフェ\n", Get("suggest.aspx?q=" + Uri.EscapeDataString("ドッグ")));
+            Assert.Equal("", Get("suggest.aspx?q=" + Uri.EscapeDataString("ねこ")));
             Assert.Contains("suggest.aspx", Get("suggesttest.aspx"));
             var answer = new HttpClient().PostAsync(_site.Url + "WebService1.asmx/HelloWorld", new StringContent("{}", System.Text.Encoding.UTF8, "application/json")).Result;
             Assert.Equal("{\"d\":\"Hello World\"}", answer.Content.ReadAsStringAsync().Result);

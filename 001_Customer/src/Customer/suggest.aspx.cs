@@ -37,6 +37,7 @@ namespace Customer
             myresp.Close();
 
             string ret = "";
+            if (ds.Tables["suggestion"] != null)
             foreach (DataRow dr in ds.Tables["suggestion"].Rows)
             {
                 ret += dr["data"].ToString() + "\n";
