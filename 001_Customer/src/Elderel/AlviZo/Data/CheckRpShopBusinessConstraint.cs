@@ -52,7 +52,7 @@ namespace Elderel.AlviZo.Data
             string sql = string.Format("SELECT {0} FROM EB_SHOP WHERE SHOP_ID = '{1}'", sql_temp, (value ?? string.Empty).Replace("'", "''"));
             // No matching shop makes ExecuteScalar return no value; a NULL column gives DBNull,
             // whose string is empty, so the check fails.
-            string sql_value = Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(sql, DataSet.DbConnection).ToString();
+            string sql_value = Convert.ToString(Elderel.Library2.Utility.DataSetUtil.ExecuteScalar(sql, DataSet.DbConnection));
 
 
             if (sql_value == "1")
