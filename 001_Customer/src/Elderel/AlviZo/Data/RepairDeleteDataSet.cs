@@ -77,8 +77,8 @@ namespace Elderel.AlviZo.Data
 
             string RP_BILL_KIND = "01";
             // ExecuteScalar returns no value when the role is not in SYS_ORGANIZATION, so the
-            // ToString call here cannot be made.
-            string ORG_LEVEL = DataSetUtil.ExecuteScalar(string.Format("SELECT ORG_LEVEL FROM SYS_ORGANIZATION WHERE ORG_ID='{0}'",EscapeSql(Info.RoleID)), DbConnection).ToString();
+            // level is then read as an empty string.
+            string ORG_LEVEL = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("SELECT ORG_LEVEL FROM SYS_ORGANIZATION WHERE ORG_ID='{0}'",EscapeSql(Info.RoleID)), DbConnection));
             if (ORG_LEVEL == "03")
                 RP_BILL_KIND = "02";
             else
