@@ -87,7 +87,7 @@ namespace Elderel.AlviZo.Data
 			// Only status 01 bills of the requested kind are listed. Quotes in the kind are
 			// doubled so it stays inside the SQL literal.
 			sqlCon = StringUtil.GetSqlCon(sqlCon,string.Format("RP_BILL_KIND='{0}' AND RP_BILL_STATUS = '{1}'",
-				Convert.ToString(billKind).Replace("'", "''"),"01",this.Info.UserID));
+				(billKind ?? string.Empty).Replace("'", "''"),"01",this.Info.UserID));
 
 
 			base.FillListTables (viewInfo, sqlCon, order, pageNumber, pageSize, isPost);
