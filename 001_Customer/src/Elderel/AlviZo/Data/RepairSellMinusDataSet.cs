@@ -265,6 +265,9 @@ namespace Elderel.AlviZo.Data
             dtSpare.Columns.Add("ABD_BAR_CODE2", typeof(string));
 
 
+            if (this.Tables[this.TableName].Rows[0]["RPM_STATUS"].ToString() == "02")
+                return;
+
             this.Tables[this.TableName].Rows[0]["RPM_STATUS"] = "02";
 
             this.DbConnection.Open();
