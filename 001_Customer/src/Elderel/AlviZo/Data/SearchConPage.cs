@@ -88,9 +88,9 @@ namespace Elderel.AlviZo.Data
 
 		public string GetCondition(string fieldName,string fieldValue)
 		{
-			// This condition has no outer parentheses, so combining it with AND changes what it
+			// This condition has outer parentheses, so combining it with AND keeps what it
 			// means.
-			return  string.Format("CP_MACHINE_NO = '{0}' OR CP_INNER_NO = '{0}' OR CP_OUTTER_NO = '{0}'",fieldValue.Replace("'", "''"));
+			return  string.Format("(CP_MACHINE_NO = '{0}' OR CP_INNER_NO = '{0}' OR CP_OUTTER_NO = '{0}')",fieldValue.Replace("'", "''"));
 		}
 	}
 }
