@@ -51,7 +51,7 @@ namespace Elderel.AlviZo.WorkFlowProcess
 			SQLTableInfo browseInfo = new SQLTableInfo();
 			browseInfo.TableName = "SYS_FAULTCODE_FEE";
 			browseInfo.ChangeSql(string.Format("SELECT FF_LIMIT AS RP_GUARANTEE_TIME, FF_CATEGORY AS RP_REPAIR_LEVEL FROM SYS_FAULTCODE_FEE WHERE FF_CODE = '{0}'", code.Replace("'", "''")), "SYS_FAULTCODE_FEE", this.DbConnection, this);
-			if(o.ToString().Trim()=="1")
+			if(o != null && o.ToString().Trim()=="1")
 			{// 并且为酷电器，再根据客户的保修期查具体的高端客户保修期
 				strSql = string.Format("select top 1 CODE_VALUE2 from CD_VIP_YEAR where CODE_VALUE1 = '{0}'",custGuaranTime.Replace("'", "''"));
 				o = DataSetUtil.ExecuteScalar(strSql, this.DbConnection);
