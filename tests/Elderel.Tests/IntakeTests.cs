@@ -38,6 +38,7 @@ namespace Elderel.Tests
             string known = _site.Get("WebXmlHttpPage.aspx?Source=CusSearchResultPage", Search("ConPhone", "03733051234"));
             Assert.Contains("<CUS_NAME>张三</CUS_NAME>", known);
             Assert.Contains("<Other><CusStatus>Update</CusStatus><ProdStatus>Update</ProdStatus><FormType>Repair</FormType><PostDataSet>IFCustomerProcess</PostDataSet></Other>", known);
+            Assert.Contains("<CUS_NAME>张三</CUS_NAME>", _site.Get("WebXmlHttpPage.aspx?Source=CusSearchResultPage", Search("ConPhone", "0373-3051234")));
 
             string unknown = _site.Get("WebXmlHttpPage.aspx?Source=CusSearchResultPage", Search("ConPhone", "03734440000"));
             Assert.Contains("<CUS_REGION_CODE>0373</CUS_REGION_CODE>", unknown);

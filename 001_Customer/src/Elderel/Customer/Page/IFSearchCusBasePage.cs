@@ -108,9 +108,10 @@ namespace Elderel.Customer.Page
 			if ((Request["again"] == null) && JudgeIsRepeat(searchType,searchCon,fResultDataSet.DbConnection))
 			{
 				string projectCode ="";
+				string repeatCon = searchType=="ConPhone" ? GetNoRegionTel(searchCon) : searchCon;
 				string sql = "select  top 1 RP_CODE from EB_REPAIR where RP_CUS_ID in " ;
 						sql += string.Format("(select CUS_ID from EB_CUSTOMER where "+
-							"CUS_HOME_PHONE = '{0}' or CUS_OFFICE_PHONE = '{0}' or CUS_MOBILE_PHONE = '{0}')",EscapeSql(searchCon));
+							"CUS_HOME_PHONE = '{0}' or CUS_OFFICE_PHONE = '{0}' or CUS_MOBILE_PHONE = '{0}')",EscapeSql(repeatCon));
 						sql += "and (RP_WF_IS_END = 0 or RP_WF_IS_END is null)";
 				object oprojectCode = DataSetUtil.ExecuteScalar(sql,fResultDataSet.DbConnection);
 				if(oprojectCode!=null)
@@ -120,7 +121,7 @@ namespace Elderel.Customer.Page
 				sql += "(";
 				sql += "select top 1 RP_WF_ID from EB_REPAIR where RP_CUS_ID in " ;
 				sql += string.Format("(select CUS_ID from EB_CUSTOMER where "+
-					"CUS_HOME_PHONE = '{0}' or CUS_OFFICE_PHONE = '{0}' or CUS_MOBILE_PHONE = '{0}')",EscapeSql(searchCon));
+					"CUS_HOME_PHONE = '{0}' or CUS_OFFICE_PHONE = '{0}' or CUS_MOBILE_PHONE = '{0}')",EscapeSql(repeatCon));
 				sql += "and (RP_WF_IS_END = 0 or RP_WF_IS_END is null)";
 				sql += ")";
 				object oReceivePerson = DataSetUtil.ExecuteScalar(sql,fResultDataSet.DbConnection);
@@ -258,7 +259,7 @@ namespace Elderel.Customer.Page
 			#region 绑定客户对应的产品类型
 			myScript = string.Format("SELECT EB_CUSTOMER_PRODUCT.CP_CODE FROM EB_CUSTOMER,EB_CUSTOMER_PRODUCT WHERE (CUS_ID=CP_CUS_ID) AND ({0})",
 				aMidSearchCon);
-			string prodCode = DataSetUtil.ExecuteScalar(myScript,dbConnection).ToString();
+			string prodCode = Convert.ToString(DataSetUtil.ExecuteScalar(myScript,dbConnection));
 			myScript = string.Format("select CODE_VALUE = PC_ID,CODE_NAME = PC_NAME from SYS_PRODUCT_CATEGORY WHERE PC_ID = '{0}'",
 				prodCode);
 			saTableInfo.ChangeSql( myScript, "CUST_PROD_CODE", dbConnection, fResultDataSet);
@@ -448,6 +449,8 @@ namespace Elderel.Customer.Page
 			sqlTableInfo.ChangeSql(sqlstr,"EB_CUSTOMER_PRODUCT",dbConnection,fResultDataSet);
 			#endregion
 			string prodCode=DataSetUtil.CopyFieldToString(fResultDataSet.Tables["EB_CUSTOMER_PRODUCT"],"CP_CODE", ',', '\'');
+			if (prodCode == null || prodCode == "")
+				prodCode = "NULL";
 
 			sqlstr = string.Format("SELECT PC_ID CODE_VALUE,PC_CODE AS CODE_NAME FROM SYS_PRODUCT_CATEGORY WHERE PC_ID IN ({0})",prodCode);
 			sqlTableInfo.ChangeSql(sqlstr,"CUST_PROD_CODE",dbConnection,fResultDataSet);
@@ -496,7 +499,7 @@ namespace Elderel.Customer.Page
 				m.CUS_REGION_CODE = "0373";
 			}
 
-			if(MobilePrefixUtil.IsMobile(telNo,ref returnStr,fResultDataSet.DbConnection))
+			else if(MobilePrefixUtil.IsMobile(telNo,ref returnStr,fResultDataSet.DbConnection))
 			{
 
 			}
@@ -552,8 +555,8 @@ namespace Elderel.Customer.Page
 				strRegion = "0373";
 				strTelephone = strWholeTelephone;
 			}
-			strCityID = ((object)DataSetUtil.ExecuteScalar(string.Format("select PCR_ID from SYS_PCR WHERE LEN(PCR_LAYER)=6 AND PCR_CODE = '{0}'",EscapeSql(strRegion)),dbConnection)).ToString();
-			strParentID = ((object)DataSetUtil.ExecuteScalar(string.Format("select PCR_PARENT from SYS_PCR WHERE PCR_ID = '{0}'",EscapeSql(strCityID)),dbConnection)).ToString();
+			strCityID = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("select PCR_ID from SYS_PCR WHERE LEN(PCR_LAYER)=6 AND PCR_CODE = '{0}'",EscapeSql(strRegion)),dbConnection));
+			strParentID = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("select PCR_PARENT from SYS_PCR WHERE PCR_ID = '{0}'",EscapeSql(strCityID)),dbConnection));
 		}
 
 		private static string EscapeSql(string value)
