@@ -99,7 +99,9 @@ namespace Elderel.Tests
             Assert.Contains("<RPS_FT_NAME>压缩机 KFR A</RPS_FT_NAME>", added);
             Assert.Contains("<RPS_SPARE_SUM>1000</RPS_SPARE_SUM>", added);
             Assert.Contains("<SPS_OLD_BAR_CODE>B1</SPS_OLD_BAR_CODE>", added);
-            Assert.Contains("<RPS_SPARE_NUM>3</RPS_SPARE_NUM>", _site.Get($"WebXmlHttpPage.aspx?Source=AddDeleteSpares&Type=1&RepairID=341&ShopId=0501&FtId=1001&Num=1&FtName=A&BuyDate={buy}"));
+            string more = _site.Get($"WebXmlHttpPage.aspx?Source=AddDeleteSpares&Type=1&RepairID=341&ShopId=0501&FtId=1001&Num=1&FtName=A&BuyDate={buy}");
+            Assert.Contains("<RPS_SPARE_NUM>3</RPS_SPARE_NUM>", more);
+            Assert.Contains("<RPS_SPARE_SUM>1500</RPS_SPARE_SUM>", more);
 
             Assert.Contains("库存数量该配件不足", _site.Get($"WebXmlHttpPage.aspx?Source=AddDeleteSpares&Type=1&RepairID=341&ShopId=0501&FtId=1001&Num=8&BuyDate={buy}"));
             Assert.Contains("该配件已经超保", _site.Get("WebXmlHttpPage.aspx?Source=AddDeleteSpares&Type=1&RepairID=341&ShopId=0501&FtId=1001&Num=1&BuyDate=2000-01-01"));

@@ -132,6 +132,7 @@ namespace Elderel.Customer.Web
                     dr = Tables[TableName].Rows[0];
                     TableInfo.SetCommands(AdapterCommand.Update, DbConnection);
                     dr["RPS_SPARE_NUM"] = WebUtil.GetDefaultInt( dr["RPS_SPARE_NUM"].ToString() ) + WebUtil.GetDefaultInt(num);
+                    dr["RPS_SPARE_SUM"] = double.Parse(dr["RPS_FT_PRICE"].ToString()) * double.Parse(dr["RPS_SPARE_NUM"].ToString());
                 }
                 this.CommitData();
                 this.Tables.Remove (this.Tables[this.TableName]);
