@@ -66,11 +66,11 @@ namespace Elderel.Customer.Web
 			if (strSql2 != "")
 			{
 				strSql = string.Format("SELECT PS_DISTANCE FROM SYS_PCR_SHOP WHERE PS_SHOP_ID = '{0}' AND {1}", conditions[0].Replace("'", "''"), strSql2);
-				strLogDis = DataSetUtil.ExecuteScalar(strSql, this.DbConnection).ToString();
+				strLogDis = Convert.ToString(DataSetUtil.ExecuteScalar(strSql, this.DbConnection));
 			}
 			// 获取网点销售状态
 			string strBusyID = DataSetUtil.ExecuteScalar("SELECT ORG_UNUSED1 FROM SYS_ORGANIZATION WHERE ORG_ID = '" + conditions[0].Replace("'", "''") + "'", this.DbConnection).ToString();
-			string strBusyName = DataSetUtil.ExecuteScalar(string.Format("SELECT CODE_NAME FROM CD_BUSY WHERE CODE_VALUE = '{0}'", strBusyID.Replace("'", "''")), this.DbConnection).ToString();
+			string strBusyName = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("SELECT CODE_NAME FROM CD_BUSY WHERE CODE_VALUE = '{0}'", strBusyID.Replace("'", "''")), this.DbConnection));
 			// 合并里程
 			DataTable table = new DataTable("DISTANCE");
 			table.Columns.Add("MILES", typeof(System.String));
