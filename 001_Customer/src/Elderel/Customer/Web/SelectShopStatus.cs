@@ -39,7 +39,7 @@ namespace Elderel.Customer.Web
 		{
 			// 获取网点销售状态
 			string strBusyID = DataSetUtil.ExecuteScalar("SELECT ORG_UNUSED1 FROM SYS_ORGANIZATION WHERE ORG_ID = '" + condition.Replace("'", "''") + "'", this.DbConnection).ToString();
-			string strBusyName = DataSetUtil.ExecuteScalar(string.Format("SELECT CODE_NAME FROM CD_BUSY WHERE CODE_VALUE = '{0}'", strBusyID.Replace("'", "''")), this.DbConnection).ToString();
+			string strBusyName = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("SELECT CODE_NAME FROM CD_BUSY WHERE CODE_VALUE = '{0}'", strBusyID.Replace("'", "''")), this.DbConnection));
 			DataTable table = new DataTable("SHOP_STATUS");
 			table.Columns.Add("SHOP_STATUS", typeof(System.String));
 			table.Columns.Add("SHOP_BUSY", typeof(System.String));
