@@ -54,8 +54,8 @@ namespace Elderel.DorleTro.Data
 			ResourceName = "Resx.Repair";
 
 			DateSpanSearch.Add(MidSearches, "CST_CREATE_DATE");
-			// Lists read from the V_CONSULTING view, and SetRightProperties checks ownership only
-			// for that view name.
+			// Lists read from the V_CONSULTING view, and SetRightProperties checks ownership for
+			// that view and the base table.
 			ViewInfo = new SQLTableInfo("*", "CST_ID", "V_CONSULTING", this);
 			
 			Constraints.Add(new NotEmptyConstraint("EB_CUSTOMER", "CUS_NAME", RcManager.GetString("CUS_NAME")));
@@ -79,9 +79,9 @@ namespace Elderel.DorleTro.Data
 		}
 		protected override void SetRightProperties(DataRightEventArgs e)
 		{
-			// Rows of the view are restricted through CST_OWNER_ID; every other table is marked as
-			// already checked.
-			if (e.TableName == "V_CONSULTING" || e.TableName == "V_CONSULTING")
+			// Rows of the view and the base table are restricted through CST_OWNER_ID; every other
+			// table is marked as already checked.
+			if (e.TableName == "EB_CONSULTING" || e.TableName == "V_CONSULTING")
 				e.OwnerField = "CST_OWNER_ID";
 			else
 				e.Checked = true;
