@@ -229,7 +229,7 @@ namespace Elderel.DorleTro.Data
 					else 
 						shopField = "SHOP_BUSINESS_KIND_R";
 
-					string shopId = DataSetUtil.ExecuteScalar(string.Format("SELECT {0} FROM EB_SHOP WHERE SHOP_ID = '{1}'", shopField, myRow["RP_SHOP_ID"].ToString().Replace("'", "''")), DbConnection).ToString();
+					string shopId = Convert.ToString(DataSetUtil.ExecuteScalar(string.Format("SELECT {0} FROM EB_SHOP WHERE SHOP_ID = '{1}'", shopField, myRow["RP_SHOP_ID"].ToString().Replace("'", "''")), DbConnection));
 					// Only a stored value of "1" lets the shop take the job. Any other value stops
 					// the page with a dispatch error.
 					if(shopId != "1")
