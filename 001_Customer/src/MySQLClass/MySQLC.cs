@@ -34,6 +34,8 @@ namespace MySQLClass
             {
                 errortext = e.Message;
                 m_e = e;
+                m_db.Dispose();
+                m_db = null;
                 return false;
             }
             return true;
@@ -64,7 +66,7 @@ namespace MySQLClass
 
 		public static string MakeSQLString(string str)
 		{
-			return "'" + str.Replace("'",@"''") + "'";
+			return "'" + str.Replace(@"\", @"\\").Replace("'",@"''") + "'";
 		}
 
     }
