@@ -92,6 +92,15 @@ namespace Customer.Droid
             RequestLocationPermission();
         }
 
+        protected override void OnDestroy()
+        {
+            if (fusedLocationProviderClient != null && locationCallback != null)
+            {
+                fusedLocationProviderClient.RemoveLocationUpdatesAsync(locationCallback);
+            }
+            base.OnDestroy();
+        }
+
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);

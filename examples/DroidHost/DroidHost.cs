@@ -110,6 +110,8 @@ namespace DroidHost
                         Console.WriteLine("Alert: " + dialog);
                 }
             }
+            // Ctrl-C leaves the app as the back button does.
+            Looper.MainLooper.Send(activity.PerformDestroy);
         }
 
         static string Describe(Xamarin.Forms.Page page)

@@ -158,14 +158,17 @@ namespace Android.App
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
+        protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
         /// <summary>
-        /// What the system does to bring the activity up: created, then started.
+        /// What the system does to bring the activity up: created, then started; and destroyed
+        /// when the user leaves it.
         /// </summary>
         public void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
         public void PerformStart() => OnStart();
+        public void PerformDestroy() => OnDestroy();
         public void PerformNewIntent(Intent intent) => OnNewIntent(intent);
     }
 

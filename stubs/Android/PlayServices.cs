@@ -78,7 +78,7 @@ namespace Android.Gms.Location
 
     public class FusedLocationProviderClient
     {
-        readonly List<Timer> _updates = new List<Timer>();
+        readonly Dictionary<LocationCallback, Timer> _updates = new Dictionary<LocationCallback, Timer>();
 
         /// <summary>
         /// Delivers the device's position on the main thread at the request's interval, while the
@@ -87,7 +87,7 @@ namespace Android.Gms.Location
         public Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback)
         {
             var interval = TimeSpan.FromMilliseconds(Math.Max(request.Interval, 1));
-            _updates.Add(new Timer(_ =>
+            _updates.Add(callback, new Timer(_ =>
             {
                 var fix = LocationServices.DeviceLocation;
                 Looper.MainLooper.Post(() =>
@@ -97,6 +97,16 @@ namespace Android.Gms.Location
                         callback.OnLocationResult(new LocationResult(new List<Location> { fix }));
                 });
             }, null, TimeSpan.Zero, interval));
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Stops the updates that the callback was given.
+        /// </summary>
+        public Task RemoveLocationUpdatesAsync(LocationCallback callback)
+        {
+            if (_updates.Remove(callback, out var timer))
+                timer.Dispose();
             return Task.CompletedTask;
         }
     }
