@@ -38,6 +38,8 @@ namespace Elderel.Tests
             Assert.Contains("<RPM_ID>401</RPM_ID>", _site.Get("WebListPage.aspx?Source=RepairMinus"));
 
             Assert.Equal("/Library/WebListPage.aspx?Source=RepairMinus", _site.Redirect("WebXmlHttpPage.aspx?Source=RepairMinusConfirm&ID=401"));
+            // A refresh asks to confirm the confirmed bill again: its parts move only once.
+            _site.Redirect("WebXmlHttpPage.aspx?Source=RepairMinusConfirm&ID=401");
             Assert.Equal("02", _site.Scalar("SELECT RPM_STATUS FROM EB_REPAIR_MINUS WHERE RPM_ID = '401'"));
             Assert.Equal(old - 1, Stock("OLD"));
             Assert.Equal(fresh + 1, Stock("NEW"));
@@ -51,6 +53,7 @@ namespace Elderel.Tests
             double old = Stock("OLD"), fresh = Stock("NEW");
             Assert.Contains("<RMS_SPARE_NUM>-2</RMS_SPARE_NUM>", _site.Get("WebXmlHttpPage.aspx?Source=AddDeleteSparesSellMinus&Type=1&RepairSellMinusID=411&ShopId=0501&FtId=1001&Num=-2&BuyDate=2000-01-01"));
             Assert.Equal("/Library/WebListPage.aspx?Source=RepairSellMinus", _site.Redirect("WebXmlHttpPage.aspx?Source=RepairSellMinusConfirm&ID=411"));
+            _site.Redirect("WebXmlHttpPage.aspx?Source=RepairSellMinusConfirm&ID=411");
             Assert.Equal("02", _site.Scalar("SELECT RPM_STATUS FROM EB_REPAIR_SELL_MINUS WHERE RPM_ID = '411'"));
             Assert.Equal(fresh - 2, Stock("NEW"));
             Assert.Equal(old + 2, Stock("OLD"));

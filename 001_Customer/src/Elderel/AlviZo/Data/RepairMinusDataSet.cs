@@ -267,6 +267,9 @@ namespace Elderel.AlviZo.Data
 			repairMinusSpare.Columns.Add("ABD_BAR_CODE1",typeof(string));
 			repairMinusSpare.Columns.Add("ABD_BAR_CODE2",typeof(string));
 
+			if (Tables[TableName].Rows[0]["RPM_STATUS"].ToString() == "02")
+				return;
+
 			Tables[TableName].Rows[0]["RPM_STATUS"] = "02";
 
 			DbConnection.Open();
