@@ -69,8 +69,8 @@ namespace CUSTOMER
         private void button21_Click(object sender, EventArgs e)
         {
             FrmCust frmCust = new FrmCust();
-            frmCust.p_Text = (string)v_SEQ;
-            frmCust.p_Auth = (string)v_CUST_AUTH;
+            frmCust.p_Text = v_SEQ;
+            frmCust.p_Auth = v_CUST_AUTH;
             frmCust.p_gbn = "D";
             frmCust.ShowDialog();
 
@@ -105,9 +105,7 @@ namespace CUSTOMER
                     // below skips the distance and the fare, but the fields filled above stay
                     // filled.
                     var result = Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text));                    
-                    string TXT_SAMPLE = Convert.ToString(result);
-                    
-                    t_distance.Text = TXT_SAMPLE;
+                    t_distance.Text = Convert.ToString(result);
 
                     t_addr_d.Focus();
 
@@ -124,8 +122,8 @@ namespace CUSTOMER
         private void button22_Click(object sender, EventArgs e)
         {
             FrmCust frmCust = new FrmCust();
-            frmCust.p_Text = (string)v_SEQ;
-            frmCust.p_Auth = (string)v_CUST_AUTH;
+            frmCust.p_Text = v_SEQ;
+            frmCust.p_Auth = v_CUST_AUTH;
             frmCust.p_gbn = "D";
             frmCust.ShowDialog();
         
@@ -159,9 +157,7 @@ namespace CUSTOMER
                     // The argument order matches the sender handler, so the distance stays sender
                     // to receiver whichever side was picked last.
                     var result = Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text));
-                    string TXT_SAMPLE = Convert.ToString(result);
-
-                    t_distance.Text = TXT_SAMPLE;
+                    t_distance.Text = Convert.ToString(result);
 
                     t_addr_d1.Focus();
                     farecac1();
@@ -190,18 +186,18 @@ namespace CUSTOMER
 
             // The sender values are copied out first, because the next block overwrites them with
             // the receiver's.
-            string aaa = T_COMPNM.Text;
-            string bbb = T_DEPTNM.Text;
-            string ccc = T_CUST_PRS.Text;
-            string ddd = T_CUST_TELNO.Text;
-            string eee = T_CUST_HPNO.Text;
-            string fff = t_addr.Text;
-            string ggg = t_addr_d.Text;
-            string hhh = t_dong.Text;
-            string iii = t_dongcd.Text;
-            string jjj = t_postno.Text;
-            string kkk = t_lat.Text;
-            string lll = t_lng.Text;
+            string senderCompany = T_COMPNM.Text;
+            string senderDept = T_DEPTNM.Text;
+            string senderPerson = T_CUST_PRS.Text;
+            string senderTelNo = T_CUST_TELNO.Text;
+            string senderHpNo = T_CUST_HPNO.Text;
+            string senderAddr = t_addr.Text;
+            string senderAddrDetail = t_addr_d.Text;
+            string senderDong = t_dong.Text;
+            string senderDongCode = t_dongcd.Text;
+            string senderPostNo = t_postno.Text;
+            string senderLat = t_lat.Text;
+            string senderLng = t_lng.Text;
 
             T_COMPNM.Text = T_COMPNM1.Text;
             T_DEPTNM.Text = T_DEPTNM1.Text;
@@ -216,18 +212,18 @@ namespace CUSTOMER
             t_lat.Text = t_lat1.Text;
             t_lng.Text = t_lng1.Text;
 
-            T_COMPNM1.Text = aaa;
-            T_DEPTNM1.Text = bbb;
-            T_CUST_PRS1.Text = ccc;
-            T_CUST_TELNO1.Text = ddd;
-            T_CUST_HPNO1.Text = eee;
-            t_addr1.Text = fff;
-            t_addr_d1.Text = ggg;
-            t_dong1.Text = hhh;
-            t_dongcd1.Text = iii;
-            t_postno1.Text = jjj;
-            t_lat1.Text = kkk;
-            t_lng1.Text = lll;
+            T_COMPNM1.Text = senderCompany;
+            T_DEPTNM1.Text = senderDept;
+            T_CUST_PRS1.Text = senderPerson;
+            T_CUST_TELNO1.Text = senderTelNo;
+            T_CUST_HPNO1.Text = senderHpNo;
+            t_addr1.Text = senderAddr;
+            t_addr_d1.Text = senderAddrDetail;
+            t_dong1.Text = senderDong;
+            t_dongcd1.Text = senderDongCode;
+            t_postno1.Text = senderPostNo;
+            t_lat1.Text = senderLat;
+            t_lng1.Text = senderLng;
 
         }
 
