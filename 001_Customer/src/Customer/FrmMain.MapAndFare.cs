@@ -360,8 +360,7 @@ namespace CUSTOMER
                     t_lng1.Text = "0";
                 }
 
-                string _labeldistance = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
-                t_distance.Text = _labeldistance;
+                t_distance.Text = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
 
 
                 farecac1();
@@ -402,8 +401,7 @@ namespace CUSTOMER
                     t_lng1.Text = "0";
                 }
 
-                string _labeldistance = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
-                t_distance.Text = _labeldistance;
+                t_distance.Text = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text), Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
 
                 farecac1();
 

@@ -380,10 +380,8 @@ namespace CUSTOMER
                     t_lat.Text = frm.p_LAT;
                     t_lng.Text = frm.p_LNG;
 
-                    string aa = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text),
+                    t_distance.Text = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text),
                                  Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
-
-                    t_distance.Text = aa;
 
                     t_addr_d.Focus();
 
@@ -420,10 +418,8 @@ namespace CUSTOMER
                     t_lat1.Text = frm.p_LAT;
                     t_lng1.Text = frm.p_LNG;
 
-                    string aa = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text),
+                    t_distance.Text = Convert.ToString(Distance(Convert.ToDouble(t_lat.Text), Convert.ToDouble(t_lng.Text),
                                  Convert.ToDouble(t_lat1.Text), Convert.ToDouble(t_lng1.Text)));
-
-                    t_distance.Text = aa;
                     t_addr_d1.Focus();
 
                     farecac1();
