@@ -29,7 +29,7 @@ namespace CustomerDesktop.Tests
             System.Data.SqlClient.SqlConnection.ClearAllPools();
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
             string data = Path.Combine(Path.GetTempPath(), "quickn-" + Guid.NewGuid().ToString("N"));
-            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll\" --port 14331 --data \"{data}\" --schema QUICKN=\"{root}/001_Customer/db/quickn.sql\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            _server = Process.Start(new ProcessStartInfo("dotnet", $"\"{root}/stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll\" --port 14331 --data \"{data}\" --schema QUICKN=\"{root}/Customer/db/quickn.sql\"") { UseShellExecute = false, RedirectStandardOutput = true });
             for (var until = DateTime.Now.AddSeconds(30); ; Thread.Sleep(200))
             {
                 try { using (new TcpClient("127.0.0.1", 14331)) break; }

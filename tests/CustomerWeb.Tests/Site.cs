@@ -61,14 +61,14 @@ namespace CustomerWeb.Tests
 
         public Site()
         {
-            var schema = Process.Start(new ProcessStartInfo("bash", $"-c \"mariadb < '{Root}/001_Customer/db/web.sql'\"") { UseShellExecute = false });
+            var schema = Process.Start(new ProcessStartInfo("bash", $"-c \"mariadb < '{Root}/Customer/db/web.sql'\"") { UseShellExecute = false });
             schema.WaitForExit();
             Assert.Equal(0, schema.ExitCode);
 
             int proxy = FreePort(), web = FreePort();
             Start("dotnet", $"stubs/WebServices/bin/Debug/net10.0/WebServices.dll --port {proxy}");
             WaitForPort(proxy);
-            Start("mono", $"examples/WebHost/bin/Debug/net48/WebHost.exe 001_Customer/web {web}", $"http://127.0.0.1:{proxy}");
+            Start("mono", $"examples/WebHost/bin/Debug/net48/WebHost.exe Customer/web {web}", $"http://127.0.0.1:{proxy}");
             WaitForPort(web);
             Url = $"http://127.0.0.1:{web}/";
         }

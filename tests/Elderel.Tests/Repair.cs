@@ -56,11 +56,11 @@ namespace Elderel.Tests
         public Repair()
         {
             int sql = FreePort(), web = FreePort();
-            Start("dotnet", $"stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll --port {sql} --data {_work}/data --schema REPAIR=001_Customer/db/elderel.sql", sql);
+            Start("dotnet", $"stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll --port {sql} --data {_work}/data --schema REPAIR=Customer/db/elderel.sql", sql);
             string site = Path.Combine(_work, "site");
-            foreach (string file in Directory.GetFiles(Path.Combine(Root, "001_Customer/elderel"), "*", SearchOption.AllDirectories))
+            foreach (string file in Directory.GetFiles(Path.Combine(Root, "Customer/elderel"), "*", SearchOption.AllDirectories))
             {
-                string copy = Path.Combine(site, file.Substring(Path.Combine(Root, "001_Customer/elderel").Length + 1));
+                string copy = Path.Combine(site, file.Substring(Path.Combine(Root, "Customer/elderel").Length + 1));
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
