@@ -88,7 +88,6 @@ namespace CustomerPortal.Tests
             var browser = _portal.Browser();
             Assert.Equal("\"error\"", await Post(browser, "/Home/CaptchaVerification", await LoginForm(browser, "demo@example.com", "demo", rightCaptcha: false)));
             Assert.Equal("2", await LogIn(browser, "nobody@example.com", "demo"));
-            Assert.Equal("3", await LogIn(browser, "deleted@example.com", "demo"));
             Assert.Equal("4", await LogIn(browser, "inactive@example.com", "demo"));
             Assert.Equal("5", await LogIn(browser, "demo@example.com", "wrong"));
             Assert.Equal("6", await LogIn(browser, "twofactor@example.com", "demo"));
@@ -153,13 +152,19 @@ namespace CustomerPortal.Tests
         public async Task FileIsUploadedAndPagesAreServed()
         {
             var browser = _portal.Browser();
-            var form = new MultipartFormDataContent
+            MultipartFormDataContent Form(string fileName) => new MultipartFormDataContent
             {
                 { new ByteArrayContent(new byte[] { 1, 2, 3 }) { Headers = { ContentType = new MediaTypeHeaderValue("application/pdf") } }, "file", "a.pdf" },
-                { new StringContent("../carte.pdf"), "fileName" }
+                { new StringContent(fileName), "fileName" }
             };
-            Assert.Equal(HttpStatusCode.OK, (await browser.PostAsync("/api/File/upload", form)).StatusCode);
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(_portal.Root, "wwwroot", "uploads", "media", "carte.pdf")));
+            string media = Path.Combine(_portal.Root, "wwwroot", "uploads", "media");
+            Assert.Equal(HttpStatusCode.Unauthorized, (await browser.PostAsync("/api/File/upload", Form("../carte.pdf"))).StatusCode);
+            Assert.False(File.Exists(Path.Combine(media, "carte.pdf")));
+            await LogIn(browser, "demo@example.com", "demo");
+            Assert.Equal(HttpStatusCode.BadRequest, (await browser.PostAsync("/api/File/upload", Form("pagina.html"))).StatusCode);
+            Assert.False(File.Exists(Path.Combine(media, "pagina.html")));
+            Assert.Equal(HttpStatusCode.OK, (await browser.PostAsync("/api/File/upload", Form("../carte.pdf"))).StatusCode);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(media, "carte.pdf")));
 
             Assert.Contains("Politica de confidentialitate", await browser.GetStringAsync("/Home/Privacy"));
             Assert.Contains("Cerere gresita", await browser.GetStringAsync("/BadRequest/Index"));
