@@ -143,6 +143,7 @@ namespace CustomerPortal.Tests
             string key = Encryption.EncryptQueryString("1");
             Assert.Contains("Parola noua", await browser.GetStringAsync("/ResetPassword/Index?key=" + Uri.EscapeDataString(key)));
             Assert.Equal("OK", await Post(browser, "/ResetPassword/UpdateNewPassword", new() { ["NewPassword"] = "nou", ["key"] = key.TrimEnd('=') }));
+            Assert.Equal("Invalid", await Post(browser, "/ResetPassword/UpdateNewPassword", new() { ["NewPassword"] = "nou", ["key"] = Encryption.EncryptQueryString("2").TrimEnd('=') }));
 
             Assert.Equal("5", await LogIn(browser, "demo@example.com", "demo"));
             Assert.Equal("1", await LogIn(browser, "demo@example.com", "nou"));

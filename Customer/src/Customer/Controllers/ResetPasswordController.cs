@@ -52,6 +52,11 @@ namespace Customer.Controllers
             try
             {
                 string UserID = Encryption.DecryptQueryString(key + "==");
+                Customers verifyUser = await new CustomerManagerDAL(_dbContext).GetById(Convert.ToInt32(UserID));
+                if (verifyUser == null || verifyUser.IsDeleted || !verifyUser.IsActive)
+                {
+                    return "Invalid";
+                }
 
                 await LogManagerDAL.WriteLog(new Logs { CustomerId = Convert.ToInt32(UserID), LogModule = "Reset Password", LogDetails = "Password Set Successfully" }, _dbContext);
 
