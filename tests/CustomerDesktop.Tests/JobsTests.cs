@@ -47,7 +47,11 @@ namespace CustomerDesktop.Tests
                 desk.Click("cmdLogin");
                 Assert.True(desk.Get<TabPage>("tabPage1").Enabled);
                 Assert.Equal("demo", Registry.CurrentUser.OpenSubKey("MetroCust").GetValue("EMAIL"));
+                Assert.NotEqual("1234", Registry.CurrentUser.OpenSubKey("MetroCust").GetValue("HPNO"));
             }
+            // The next start logs in with the saved, encrypted password.
+            using (var desk = new Desk())
+                Assert.True(desk.Get<TabPage>("tabPage1").Enabled);
         }
     
         static object Scalar(string sql)

@@ -395,8 +395,9 @@ namespace CUSTOMER
             Microsoft.Win32.RegistryKey rKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("MetroCust");
             rKey.SetValue("EMAIL", f_user_id.Text);
 
+            // The password is kept encrypted for this Windows user (DPAPI), not as typed.
             rKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("MetroCust");
-            rKey.SetValue("HPNO", f_user_pwd.Text);
+            rKey.SetValue("HPNO", Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(System.Text.Encoding.UTF8.GetBytes(f_user_pwd.Text), null, System.Security.Cryptography.DataProtectionScope.CurrentUser)));
             rKey.Close();
         }
 

@@ -60,6 +60,14 @@ namespace CUSTOMER
             {
                 f_user_id.Text = getReg("EMAIL");
                 f_user_pwd.Text = getReg("HPNO");
+                // Saved encrypted by setReg; a password saved before that is used as it is.
+                try
+                {
+                    f_user_pwd.Text = System.Text.Encoding.UTF8.GetString(System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(f_user_pwd.Text), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+                }
+                catch
+                {
+                }
 
                 logindata();
             }
