@@ -277,6 +277,7 @@ namespace CustomerDesktop.Tests
                     Desk.Of<TextBox>(book, "T_ADDRDONGNM").Text = "역삼동";
                     Desk.Of<TextBox>(book, "T_ADDR").Text = "서울 강남구 역삼동 9";
                     Desk.Raise(Desk.Of<Button>(book, "button1"), "OnClick", System.EventArgs.Empty);
+                    Desk.Raise(Desk.Of<Button>(book, "button1"), "OnClick", System.EventArgs.Empty);
                     var list = Desk.Of<DataGridView>(book, "dataGridView1");
                     rowsSeen = list.Rows.Count;
                     var saved = list.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["F_CUST_COMPNM"].Value == "한빛상사");
@@ -287,6 +288,7 @@ namespace CustomerDesktop.Tests
                 Assert.True(rowsSeen >= 2);
                 Assert.Equal("서울 강남구 역삼동 9 ", desk["t_addr1"]);
                 Assert.Equal("한빛상사", Scalar("select F_CUST_COMPNM from N_CUSTOMER_CUST where F_CUST_PRS = N'최수신'"));
+                Assert.Equal(1, System.Convert.ToInt32(Scalar("select count(*) from N_CUSTOMER_CUST where F_CUST_PRS = N'최수신'")));
 
                 // The shared list of the department store's customers, picked as the sender.
                 desk.OnDialog = dialog =>

@@ -98,7 +98,7 @@ namespace CUSTOMER
 
             // A save is a delete of the row whose seq is in s_seq, followed by an insert, sent as
             // one command text. seq is not in the insert's column list, so the saved row does not
-            // get the old seq from here.
+            // get the old seq from here; s_seq takes the new row's seq, so a second save replaces it.
             memo = " DELETE  ";
             memo += " FROM N_CUSTOMER_CUST  ";
             memo += " where seq = '" + SqlText(s_seq.Text) + "'  ";
@@ -108,7 +108,7 @@ namespace CUSTOMER
             memo += " ('" + SqlText(p_Text) + "' ,'" + p_comp + "' ,'" + p_name + "' ,'" + p_hpno + "' ,'" + p_addrdong + "' ,'" + p_addrdongnm + "' ,'" + p_addr + "'  ";
             memo += " ,'" + p_addr_detail + "' ,'" + p_postno + "' ,'" + p_telno + "' ,'" + p_dept + "' ,'" + p_email + "','"+SqlText(t_lat.Text)+"','"+SqlText(t_lng.Text)+"' )";
 
-            DB.ExecuteSQL(memo);
+            s_seq.Text = Convert.ToString(DB.GetDataSet(memo + "; select SCOPE_IDENTITY()").Tables[0].Rows[0][0]);
             DB.Close();
             MessageBox.Show("저장되었습니다");
 
