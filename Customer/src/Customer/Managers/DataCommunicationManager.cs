@@ -71,6 +71,8 @@ namespace Customer.Managers
             }
             catch
             {
+                // A client that fails to start is tried again, as after a disconnect.
+                _ = ReconnectToServer();
             }
         }
 
