@@ -88,6 +88,7 @@ namespace CustomerPortal.Tests
             var browser = _portal.Browser();
             Assert.Equal("\"error\"", await Post(browser, "/Home/CaptchaVerification", await LoginForm(browser, "demo@example.com", "demo", rightCaptcha: false)));
             Assert.Equal("2", await LogIn(browser, "nobody@example.com", "demo"));
+            Assert.Equal("3", await LogIn(browser, "deleted@example.com", "demo"));
             Assert.Equal("4", await LogIn(browser, "inactive@example.com", "demo"));
             Assert.Equal("5", await LogIn(browser, "demo@example.com", "wrong"));
             Assert.Equal("6", await LogIn(browser, "twofactor@example.com", "demo"));
