@@ -125,6 +125,7 @@ namespace CustomerDroid.Tests
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
             Tap(OnMain(() => Find<MapViewCarFound>(map)), "RejectCar_Clicked");
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.NoOrder);
+            WaitFor(() => map.PickupAddress?.StreetName, street => street == "Strada Gara Herastrau");
 
             CallTaxiFrom(map);
             WaitFor(() => map.TripStatus, status => status == EnumTripStatus.CarFound);
