@@ -52,7 +52,8 @@ namespace Customer.Controllers
             try
             {
                 string UserID = Encryption.DecryptQueryString(key + "==");
-                Customers verifyUser = await new CustomerManagerDAL(_dbContext).GetById(Convert.ToInt32(UserID));
+                CustomerManagerDAL customerManagerDAL = new CustomerManagerDAL(_dbContext);
+                Customers verifyUser = await customerManagerDAL.GetById(Convert.ToInt32(UserID));
                 if (verifyUser == null || verifyUser.IsDeleted || !verifyUser.IsActive)
                 {
                     return "Invalid";
@@ -60,7 +61,6 @@ namespace Customer.Controllers
 
                 await LogManagerDAL.WriteLog(new Logs { CustomerId = Convert.ToInt32(UserID), LogModule = "Reset Password", LogDetails = "Password Set Successfully" }, _dbContext);
 
-                CustomerManagerDAL customerManagerDAL = new CustomerManagerDAL(_dbContext);
                 await customerManagerDAL.ResetPassword(Convert.ToInt32(UserID), NewPassword);
                 return "OK";
             }
